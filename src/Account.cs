@@ -67,17 +67,17 @@ namespace MailRadar {
 
 		public int Port {
 			get { return m_port; }
-			set { m_port = value; }
+			set { m_port = value; m_MailBox = new MailBox(m_port, m_rec_timeout, m_send_timeout); }
 		}
 
 		public int ReceiveTimeout {
 			get { return m_rec_timeout; }
-			set { m_rec_timeout = value; }
+			set { m_rec_timeout = value; m_MailBox = new MailBox(m_port, m_rec_timeout, m_send_timeout); }
 		}
 
 		public int SendTimeout {
 			get { return m_send_timeout; }
-			set { m_send_timeout = value; }
+			set { m_send_timeout = value; m_MailBox = new MailBox(m_port, m_rec_timeout, m_send_timeout); }
 		}
 
 		#endregion

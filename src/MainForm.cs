@@ -9,6 +9,7 @@ namespace MailRadar
 	using System.Threading; 
 	using System.Management; 
 	using LWMail;
+	using MailRadar.EvdaNix;
 
 	public partial class MainForm : System.Windows.Forms.Form
 	{
@@ -219,7 +220,7 @@ namespace MailRadar
 				listViewFriends = new Views.ThirdPartyListView(2);
 				this.tabPageFriends.Controls.Add(listViewFriends);
 																																  
-				this.applicationEventsController=new ApplicationEventsController(this, listViewMail, xmlDatabase, this.listViewFriends, this.listViewBlackList);
+				this.applicationEventsController=new ApplicationEventsController(this, listViewMail, xmlDatabase, new Views.ThirdPartyListView[] { this.listViewFriends, this.listViewBlackList });
 
 				menuOptions.Click += new System.EventHandler(this.menuOptions_Click);
 				menuItemMainReadMail.Click += new EventHandler(this.menuItemMainReadMail_Click);
@@ -694,7 +695,7 @@ namespace MailRadar
 			// 
 			// helpProvider1
 			// 
-			this.helpProvider1.HelpNamespace = "E:\\AADevelop\\EBouncer\\Help\\_tmphhp\\MailRadar.chm";
+			this.helpProvider1.HelpNamespace = "MailRadar.chm";
 			// 
 			// menuItemMainView
 			// 
@@ -1276,7 +1277,7 @@ namespace MailRadar
 
 				if ( lvim.Message.MessageId == message_id )
 				{
-					int iColIndex = DB.options.LVMailConfiguration.indexOfSignature ( (int)ListViewColumnConfiguration.enumSignature.Delete );
+					int iColIndex = DB.options.LVMailConfiguration.indexOfSignature ( (int)ListViewMail.lvMailColumnSignature.Delete );
 
 					if ( iColIndex > -1 )
 					{
@@ -1335,6 +1336,93 @@ namespace MailRadar
 		private void AddTitleText ( string text )
 		{
 			this.Text  += text;
+		}
+
+		// Licence check, started on its own thread by ReadEmails
+		private void EBCheck ()
+		{
+			try
+			{
+				if ( DB.License.Validate(DB.License.EmailAddress) == 0 )
+				{
+					if ( DB.License.DaysLeft != -1 )
+					{
+						DelegateVoidStringParm delegateTitle = new DelegateVoidStringParm(AddTitleText);
+						this.BeginInvoke ( delegateTitle, new object[] { " - " + DB.License.DaysLeft.ToString() + " days left" } );
+					}
+				}
+				else
+				{
+					DB.License.Activated = false;
+					DB.SaveOptions();
+					DB.Accounts.Abort();
+					MessageBox.Show("Your license key could not be validated. Please activate your license key.", "", MessageBoxButtons.OK, MessageBoxIcon.Information);
+				}
+			}
+			catch ( Exception )
+			{
+				// The licence service could not be reached: nothing changes
+			}
+		}
+
+		private void DeleteEmailsDone ()
+		{
+			toolBarDelete.Enabled = listViewMail.Items.Count > 0;
+			if ( indexOfSelectedToDelete > -1 && indexOfSelectedToDelete < listViewMail.Items.Count )
+			{
+				listViewMail.Items[indexOfSelectedToDelete].Selected = true;
+			}
+		}
+
+		private void DeleteEmails (object status)
+		{
+			try
+			{
+				DelegateVoidStringParm delegateVoidStringParm = new DelegateVoidStringParm(SetStatusBarPanelProcessingMailInfo);
+
+				foreach ( Account account in DB.Accounts )
+				{
+					account.mailBox.DeleteMessageEvent += new MailRadar.EvdaNix.MailBox.DeleteMessageHandler ( DeleteMessage_Event );
+					account.mailBox.ProgressEvent += new MailRadar.EvdaNix.MailBox.ProgressHandler ( Progress_Event );
+
+					m_current_account = account.Description;
+					try
+					{
+						account.DeleteMail( status );
+					}
+					finally
+					{
+						account.mailBox.DeleteMessageEvent -= new MailRadar.EvdaNix.MailBox.DeleteMessageHandler ( DeleteMessage_Event );
+						account.mailBox.ProgressEvent -= new MailRadar.EvdaNix.MailBox.ProgressHandler ( Progress_Event );
+
+						DelegateVoidNoParms delegateResetRoutine = new DelegateVoidNoParms ( ((StatusBarProgressPanel)status).Reset );
+						this.BeginInvoke ( delegateResetRoutine );
+					}
+				}
+
+				this.BeginInvoke ( delegateVoidStringParm, new object[] { string.Empty } );
+			}
+			catch (MailException e )
+			{
+				MessageBox.Show ( "Problem deleting email : " + e.UserMessage, "Error" );
+			}
+			catch ( ThreadAbortException )
+			{
+			}
+			catch ( ThreadInterruptedException )
+			{
+			}
+
+			DelegateVoidBoolParm dvb1 = new DelegateVoidBoolParm ( ToolBarReadMailButtonEnabled );
+			this.BeginInvoke ( dvb1, new object[] { true } );
+
+			DelegateVoidBoolParm dvb2 = new DelegateVoidBoolParm ( ToolBarCancelButtonEnabled );
+			this.BeginInvoke ( dvb2, new object[] { false } );
+
+			DelegateVoidNoParms dvnp = new DelegateVoidNoParms ( enableTimerReadMail );
+			this.BeginInvoke(dvnp);
+
+			this.BeginInvoke ( new DelegateVoidNoParms ( DeleteEmailsDone ) );
 		}
 
 		private void ReadEmails (object status)
@@ -1527,7 +1615,7 @@ namespace MailRadar
 			if ( radioButtonPreviewText.Checked )
 			{
 				richTextBoxRawMessage.BringToFront();
-				if ( listViewMail[i].Message.RetrievalOptions == MailBox.enumMessageRetrievalOptions.HeaderOnly )
+				if ( listViewMail[i].Message.RetrievalOptions == (int)MailBox.message_retrieval.HeadersOnly )
 				{
 					richTextBoxRawMessage.Text = "\nOnly header retrieved";
 					listViewMail.Focus();
@@ -1600,7 +1688,7 @@ namespace MailRadar
 			}
 			lwBrowserMail.clear();
 
-			if ( listViewMail[i].Message.RetrievalOptions == MailBox.enumMessageRetrievalOptions.HeaderOnly )
+			if ( listViewMail[i].Message.RetrievalOptions == (int)MailBox.message_retrieval.HeadersOnly )
 			{
 				lwBrowserMail.writeln("<p>Only header retrieved.</p>");
 			}
@@ -1714,6 +1802,11 @@ namespace MailRadar
 		private void menuItemHelpContents_Click(object sender, EventArgs e)
 		{
 			Help.ShowHelp(this, "MailRadar.chm");
+		}
+
+		private void Preview_Click(object sender, AxSHDocVw.DWebBrowserEvents2_DocumentCompleteEvent e)
+		{
+			this.ListViewMailSelectedIndexChanged ( this, new EventArgs() );
 		}
 
 		private void LwBrowserMailBeforeNavigate2(object sender, AxSHDocVw.DWebBrowserEvents2_BeforeNavigate2Event e)

@@ -396,7 +396,10 @@ namespace ListViewEx
 				    // in subitem 1.
 				    if (!updating && Columns.Count > 1)
                     {
-                        this.Columns[Columns.Count - 1].Width = -2;
+                        // Setting the width repaints, so it is set only when the column does not fill yet
+                        int fill = ClientSize.Width;
+                        for (int c = 0; c < Columns.Count - 1; c++) fill -= Columns[c].Width;
+                        if (Columns[Columns.Count - 1].Width != fill) this.Columns[Columns.Count - 1].Width = -2;
                         this.Columns[0].Width = 0;
                     }
 

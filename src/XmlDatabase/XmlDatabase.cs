@@ -71,18 +71,20 @@ namespace MailRadar.XmlDatabase
 		}
 
 		public void DeleteEALV(string eavlName){
+			EALVsTable.DeleteEALV(eavlName) ;
+			EALVRulesTable.DeleteEALVRules(eavlName) ;
 		}
 
 		public ArrayList EALVs(){
-			return new ArrayList() ;
+			return EALVsTable.AllEALVs() ;
 		}
 
 		public bool EALVExists(string eavlName){
-			return false ;
+			return EALVsTable.EALVExists(eavlName) ;
 		}
 
 		public bool EALVRuleExists(string ealvName, string ealvRuleName){
-			return false ;
+			return EALVRulesTable.EALVRuleExists(ealvName, ealvRuleName) ;
 		}
 
 		public ArrayList ThirdPartyTypes(){

@@ -30,13 +30,17 @@ namespace MailRadar.XmlDatabase
 			this.deleteRow("EALVName = '" + EscapeFilterValue(ealvName) + "' AND RuleName = '" + EscapeFilterValue(ealvRuleName) + "'" ) ;
 		}
 
+		public void DeleteEALVRules(string ealvName){
+			this.deleteRow("EALVName = '" + EscapeFilterValue(ealvName) + "'" ) ;
+		}
+
 		public ArrayList AllEALVRules(string ealvName){
 			ArrayList ealvrules = new ArrayList() ;
 			DataRow[] rows = this.readAllRows( "EALVName = '" + EscapeFilterValue(ealvName) + "'" ) ;
 			for(int i = 0; i < rows.Length;i++){
-				ealvrules.Add(new EALV( rows[i]["Name"].ToString(), 
-										Convert.ToInt32(rows[i]["StatusColour"]),
-										Convert.ToInt32(rows[i]["DisplayOrder"]))) ;
+				// Only the rule's description is stored here.
+				ealvrules.Add(new EALVRule( new Rule(rows[i]["RuleName"].ToString(), null, null, null, false), 
+										Convert.ToBoolean(rows[i]["EvaluateTo"]))) ;
 			}
 			return ealvrules ;
 		}

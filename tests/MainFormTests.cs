@@ -1,0 +1,160 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Windows.Forms;
+using MailRadar;
+using MailRadar.EvdaNix;
+using Xunit;
+
+public class MainFormTests
+{
+	const int Pop3Port = 1110;
+	const BindingFlags Members = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+	static object Field(object o, string name)
+	{
+		return o.GetType().GetField(name, Members).GetValue(o);
+	}
+
+	static void Run(string file, string args)
+	{
+		ProcessStartInfo psi = new ProcessStartInfo(file, args);
+		psi.UseShellExecute = false;
+		psi.WorkingDirectory = TestEnv.RepoRoot();
+		using (Process p = Process.Start(psi))
+			p.WaitForExit();
+	}
+
+	static int MessagesOnServer()
+	{
+		MailBox mailBox = new MailBox(Pop3Port, 5000, 5000);
+		mailBox.ConnectAndLogin("127.0.0.1", "sample", "sample");
+		int count = mailBox.List().Count;
+		mailBox.Disconnect();
+		return count;
+	}
+
+	// The main window with one account on the sample mailbox, and the licence state set behind the check
+	static MainForm StartWithSampleAccount()
+	{
+		TestEnv.FreshDirectory();
+		Run("bash", "stubs/pop3-server.sh fill");
+		Database db = new Database();
+		db.Accounts.Add(new Account("sample", "sample", "sample", "sample@localhost", "127.0.0.1", "", Pop3Port));
+		db.SaveOptions();
+		MainForm form = new MainForm();
+		((Database)Field(form, "DB")).License.Checked = true;
+		form.Show();
+		return form;
+	}
+
+	static void Retrieve(MainForm form)
+	{
+		ToolBarButton retrieve = (ToolBarButton)Field(form, "toolBarButtonReadMail");
+		form.ToolBarMainFormButtonClick(form, new ToolBarButtonClickEventArgs(retrieve));
+		TestEnv.PumpUntil(() => retrieve.Enabled);
+		TestEnv.PumpUntil(() => false, 300);
+	}
+
+	[Fact]
+	public void MainWindowOpensWithoutAMessage()
+	{
+		TestEnv.FreshDirectory();
+		using (MessageBoxWatcher watcher = new MessageBoxWatcher())
+		using (MainForm form = new MainForm())
+		{
+			form.Show();
+			TestEnv.PumpUntil(() => false, 1000);
+			Assert.Empty(watcher.Texts);
+			Assert.Equal("Mail Radar", form.Text);
+			Assert.Equal(7, form.listViewMail.Columns.Count);
+			Assert.True(File.Exists(Database.FileName));
+		}
+	}
+
+	[Fact]
+	public void RetrieveListsEveryMessageOnce()
+	{
+		using (MessageBoxWatcher watcher = new MessageBoxWatcher())
+		using (MainForm form = StartWithSampleAccount())
+		{
+			int onServer = MessagesOnServer();
+			Assert.True(onServer >= 3);
+			Retrieve(form);
+			Assert.Equal(onServer, form.listViewMail.Items.Count);
+			Assert.NotEqual("", form.listViewMail[0].Message.Subject);
+			Assert.True(form.toolBarDelete.Enabled);
+			Retrieve(form);
+			Assert.Equal(onServer, form.listViewMail.Items.Count);
+			Assert.Empty(watcher.Texts);
+		}
+	}
+
+	[Fact]
+	public void DeleteRemovesMarkedMailFromTheListAndTheServer()
+	{
+		using (MessageBoxWatcher watcher = new MessageBoxWatcher())
+		using (MainForm form = StartWithSampleAccount())
+		{
+			Retrieve(form);
+			int before = form.listViewMail.Items.Count;
+			form.listViewMail.Items[0].Selected = true;
+			form.listViewMail.MarkSelectedItemForDeletion();
+			form.ToolBarMainFormButtonClick(form, new ToolBarButtonClickEventArgs(form.toolBarDelete));
+			TestEnv.PumpUntil(() => form.listViewMail.Items.Count < before && ((ToolBarButton)Field(form, "toolBarButtonReadMail")).Enabled);
+			TestEnv.PumpUntil(() => false, 300);
+			Assert.Equal(before - 1, form.listViewMail.Items.Count);
+			Assert.Equal(before - 1, MessagesOnServer());
+			Assert.True(form.listViewMail.Items[0].Selected);
+			Assert.Empty(watcher.Texts);
+		}
+	}
+
+	[Fact]
+	public void RefusedLicenceStopsTheReadAndIsSaved()
+	{
+		TestEnv.FreshDirectory();
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		using (Process licence = Process.Start("python3", Path.Combine(TestEnv.RepoRoot(), "stubs", "licence_server.py") + " " + port))
+		using (MessageBoxWatcher watcher = new MessageBoxWatcher())
+		using (MainForm form = new MainForm())
+		{
+			try
+			{
+				TestEnv.PumpUntil(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch (SocketException) { return false; } }, 10000);
+				WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+				Database db = (Database)Field(form, "DB");
+				db.License.Activated = true;
+				db.Accounts.Add(new Account("sample", "sample", "sample", "sample@localhost", "127.0.0.1", "", Pop3Port));
+
+				form.GetType().GetMethod("EBCheck", Members).Invoke(form, null);
+
+				Assert.False(db.License.Activated);
+				Assert.True(db.Accounts[0].abortCurrentOperation);
+				Assert.False(new Database().License.Activated);
+				Assert.Single(watcher.Texts);
+			}
+			finally
+			{
+				WebRequest.DefaultWebProxy = null;
+				licence.Kill();
+			}
+		}
+	}
+
+	// .ci/run lets the resolver answer for 127.0.0.2, as the blacklist's own test address
+	[Theory]
+	[InlineData("127.0.0.2", true)]
+	[InlineData("127.0.0.1", false)]
+	public void ThirdPartyBlacklistAnswersForListedAddresses(string ip, bool listed)
+	{
+		Assert.Equal(listed, new NSLookup().IsBlackListed(new ArrayList { ip }));
+	}
+}
