@@ -16,7 +16,8 @@ namespace MailRadar
 		{
 			m_form = form;
 			m_profile = new ViewProfile(subkey);
-			m_form.Closing += new System.ComponentModel.CancelEventHandler(this.Form_Closing);
+			// File -> Exit ends the thread without closing the form, so the bounds are kept when its window goes
+			m_form.HandleDestroyed += new EventHandler(this.Form_HandleDestroyed);
 		}
 
 		// Nothing saved yet leaves the form as it is
@@ -38,16 +39,11 @@ namespace MailRadar
 			}
 		}
 
-		public void SaveAll()
+		private void Form_HandleDestroyed(object sender, EventArgs e)
 		{
 			Rectangle bounds = m_form.WindowState == FormWindowState.Normal ? m_form.Bounds : m_form.RestoreBounds;
 			m_profile.Write(Names.Bounds, bounds);
 			m_profile.Write(Names.WindowState, (int)m_form.WindowState);
-		}
-
-		private void Form_Closing(object sender, System.ComponentModel.CancelEventArgs e)
-		{
-			SaveAll();
 		}
 	}
 	#endregion
