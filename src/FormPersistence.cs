@@ -20,22 +20,31 @@ namespace MailRadar
 			m_form.HandleDestroyed += new EventHandler(this.Form_HandleDestroyed);
 		}
 
-		// Nothing saved yet leaves the form as it is
+		// Nothing saved yet leaves the form as it is. The bounds are set when the form loads,
+		// after the form has scaled itself, so that they are not scaled again.
 		public void RestoreAll()
 		{
 			try
 			{
-				Rectangle bounds = m_profile.Read(Names.Bounds);
-				FormWindowState state = (FormWindowState)m_profile.ReadInt(Names.WindowState);
+				m_bounds = m_profile.Read(Names.Bounds);
+				m_state = (FormWindowState)m_profile.ReadInt(Names.WindowState);
 				m_form.StartPosition = FormStartPosition.Manual;
-				m_form.Bounds = bounds;
-				if (state != FormWindowState.Minimized)
-				{
-					m_form.WindowState = state;
-				}
+				m_form.Load += new EventHandler(this.Form_Load);
 			}
 			catch (Exception)
 			{
+			}
+		}
+
+		private Rectangle m_bounds;
+		private FormWindowState m_state;
+
+		private void Form_Load(object sender, EventArgs e)
+		{
+			m_form.Bounds = m_bounds;
+			if (m_state != FormWindowState.Minimized)
+			{
+				m_form.WindowState = m_state;
 			}
 		}
 

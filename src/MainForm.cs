@@ -229,6 +229,9 @@ namespace MailRadar
 				menuItemMainViewFriends.Click +=new EventHandler(this.menuItemMainViewFriends_Click);
 				menuItemMainViewPreview.Click +=new EventHandler(this.menuItemMainViewPreview_Click);
 				menuItemViewToolbar.Click +=new EventHandler(this.menuItemViewToolbar_Click);
+				// Mono's HelpProvider neither answers F1 nor opens its HelpNamespace, so F1 opens it here
+				this.KeyPreview = true;
+				this.KeyDown +=new KeyEventHandler(this.MainForm_KeyDown);
 
 				listViewFriends.Load (xmlDatabase.ThirdParties(2));
 				listViewBlackList.Load (xmlDatabase.ThirdParties(1));
@@ -1796,6 +1799,15 @@ namespace MailRadar
 			{
 				toolBarMainForm.Show();
 				menuItemViewToolbar.Checked=true;
+			}
+		}
+
+		private void MainForm_KeyDown(object sender, KeyEventArgs e)
+		{
+			if ( e.KeyCode == Keys.F1 )
+			{
+				e.Handled = true;
+				Help.ShowHelp(this, helpProvider1.HelpNamespace);
 			}
 		}
 
