@@ -10,20 +10,20 @@ namespace MailRadar.EvdaNix
 	/// </summary>
 	public sealed class MessageComponents
 	{
-		private const int CONTENTTYPE = 0;
-		private const int CONTENTTRANSFERENCODING = 2;
-		private const int DESCRIPTION = 3;
-		private const int DISPOSITION = 4;
-		private const int NAME = 0;
-		private const int FILENAME = 1;
+		internal const int CONTENTTYPE = 0;
+		internal const int CONTENTTRANSFERENCODING = 2;
+		internal const int DESCRIPTION = 3;
+		internal const int DISPOSITION = 4;
+		internal const int NAME = 0;
+		internal const int FILENAME = 1;
 		/// <summary>
 		/// The negative codes from Parse.GetSubHeaderLineType cannot clash with the header codes 0
 		/// to 4. NAME and FILENAME reuse 0 and 1 because they come from GetSubHeaderNextLineType,
 		/// which has its own set of results.
 		/// </summary>
-		private const int ENDOFHEADER = -98;
-		private const int BOUNDARY = -97;
-		private const int LASTBOUNDARY = -96;
+		internal const int ENDOFHEADER = -98;
+		internal const int BOUNDARY = -97;
+		internal const int LASTBOUNDARY = -96;
 
 		public IEnumerator ComponentEnumerator
 		{

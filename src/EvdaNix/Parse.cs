@@ -9,17 +9,7 @@ namespace MailRadar.EvdaNix
 	/// </summary>
 	public static class Parse
 	{
-		// The codes that MessageComponents switches on
-		private const int CONTENTTYPE = 0;
-		private const int CONTENTTRANSFERENCODING = 2;
-		private const int DESCRIPTION = 3;
-		private const int DISPOSITION = 4;
-		private const int NAME = 0;
-		private const int FILENAME = 1;
-		private const int ENDOFHEADER = -98;
-		private const int BOUNDARY = -97;
-		private const int LASTBOUNDARY = -96;
-		// A line none of the cases take
+		// A line none of MessageComponents' cases take
 		private const int OTHER = -1;
 
 		// The text after the first colon, trimmed
@@ -113,35 +103,35 @@ namespace MailRadar.EvdaNix
 		{
 			if(line.Length == 0)
 			{
-				return ENDOFHEADER;
+				return MessageComponents.ENDOFHEADER;
 			}
 			if(boundary != null)
 			{
 				string trimmed = line.TrimEnd();
 				if(trimmed == "--" + boundary + "--")
 				{
-					return LASTBOUNDARY;
+					return MessageComponents.LASTBOUNDARY;
 				}
 				if(trimmed == "--" + boundary)
 				{
-					return BOUNDARY;
+					return MessageComponents.BOUNDARY;
 				}
 			}
 			if(HasHeader(line, "Content-Type"))
 			{
-				return CONTENTTYPE;
+				return MessageComponents.CONTENTTYPE;
 			}
 			if(HasHeader(line, "Content-Transfer-Encoding"))
 			{
-				return CONTENTTRANSFERENCODING;
+				return MessageComponents.CONTENTTRANSFERENCODING;
 			}
 			if(HasHeader(line, "Content-Description"))
 			{
-				return DESCRIPTION;
+				return MessageComponents.DESCRIPTION;
 			}
 			if(HasHeader(line, "Content-Disposition"))
 			{
-				return DISPOSITION;
+				return MessageComponents.DISPOSITION;
 			}
 			return OTHER;
 		}
@@ -150,16 +140,16 @@ namespace MailRadar.EvdaNix
 		{
 			if(line.Length == 0)
 			{
-				return ENDOFHEADER;
+				return MessageComponents.ENDOFHEADER;
 			}
 			string trimmed = line.Trim();
 			if(trimmed.StartsWith("name=", StringComparison.OrdinalIgnoreCase))
 			{
-				return NAME;
+				return MessageComponents.NAME;
 			}
 			if(trimmed.StartsWith("filename=", StringComparison.OrdinalIgnoreCase))
 			{
-				return FILENAME;
+				return MessageComponents.FILENAME;
 			}
 			return OTHER;
 		}
