@@ -12,7 +12,8 @@ public class AboutTests
 		{
 			var texts = form.Controls.Cast<Control>().Select(c => c.Text).ToList();
 			Assert.Contains(texts, t => t.Contains(MailRadar.ProgramName.Name));
-			Assert.Contains(texts, t => t.Contains(Application.ProductVersion));
+			// the program's version, as Application.ProductVersion gives it in the program
+			Assert.Contains(texts, t => t.Contains(typeof(MailRadar.MainForm).Assembly.GetName().Version.ToString(3)));
 			Assert.Contains("OK", texts);
 		}
 	}
