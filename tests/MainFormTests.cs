@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -111,6 +112,84 @@ public class MainFormTests
 			Assert.Equal(before - 1, MessagesOnServer());
 			Assert.True(form.listViewMail.Items[0].Selected);
 			Assert.Empty(watcher.Texts);
+		}
+	}
+
+	[Fact]
+	public void StopEndsTheRunningRetrieve()
+	{
+		using (MessageBoxWatcher watcher = new MessageBoxWatcher())
+		using (MainForm form = StartWithSampleAccount())
+		{
+			ToolBarButton retrieve = (ToolBarButton)Field(form, "toolBarButtonReadMail");
+			ToolBarButton stop = (ToolBarButton)Field(form, "toolBarButtonCancel");
+			form.ToolBarMainFormButtonClick(form, new ToolBarButtonClickEventArgs(retrieve));
+			form.ToolBarMainFormButtonClick(form, new ToolBarButtonClickEventArgs(stop));
+			TestEnv.PumpUntil(() => retrieve.Enabled);
+			Assert.Equal(0, form.listViewMail.Items.Count);
+			Assert.False(stop.Enabled);
+			Assert.Empty(watcher.Texts);
+		}
+	}
+
+	[Fact]
+	public void PreviewShowsTheSelectedMailAsHtmlTextOrRaw()
+	{
+		using (MessageBoxWatcher watcher = new MessageBoxWatcher())
+		using (MainForm form = StartWithSampleAccount())
+		{
+			Retrieve(form);
+			int i = 0;
+			while (form.listViewMail[i].Message.Subject != "This week's news")
+				i++;
+			Control browser = (Control)Field(form, "lwBrowserMail");
+			RichTextBox text = (RichTextBox)Field(form, "richTextBoxRawMessage");
+
+			form.listViewMail.Items[i].Selected = true;
+			TestEnv.PumpUntil(() => false, 300);
+			Assert.Contains("New shelves in the garden section.", browser.Controls[0].Text);
+			((RadioButton)Field(form, "radioButtonPreviewText")).Checked = true;
+			Assert.Contains("This week: new shelves in the garden section.", text.Text);
+			Assert.DoesNotContain("<html>", text.Text);
+			((RadioButton)Field(form, "radioButtonPreviewRawText")).Checked = true;
+			Assert.Contains("Content-Type: multipart/alternative", text.Text);
+			Assert.Empty(watcher.Texts);
+		}
+	}
+
+	[Fact]
+	public void DeletingFromTheFriendsListLeavesTheStore()
+	{
+		TestEnv.FreshDirectory();
+		using (MessageBoxWatcher watcher = new MessageBoxWatcher())
+		using (MainForm form = new MainForm())
+		{
+			form.Show();
+			form.applicationEventsController.NewThirdParty(new ThirdParty(0, 2, "alice@friends.example"));
+			form.listViewFriends.Items[0].Selected = true;
+			form.listViewFriends.GetType().GetMethod("Delete_Click", Members).Invoke(form.listViewFriends, new object[] { null, EventArgs.Empty });
+			Assert.Equal(0, form.listViewFriends.Items.Count);
+			Assert.Equal(0, form.xmlDatabase.ThirdParties(2).Count);
+			Assert.Empty(watcher.Texts);
+		}
+	}
+
+	[Fact]
+	public void HiddenListsAndPreviewAreKeptOnExit()
+	{
+		TestEnv.FreshDirectory();
+		using (MainForm form = new MainForm())
+		{
+			form.Show();
+			form.ToolBarMainFormButtonClick(form, new ToolBarButtonClickEventArgs((ToolBarButton)Field(form, "toolBarButtonViewFriendsBlacklist")));
+			form.ToolBarMainFormButtonClick(form, new ToolBarButtonClickEventArgs((ToolBarButton)Field(form, "toolBarButtonViewPreview")));
+			form.GetType().GetMethod("AppClosing", Members).Invoke(form, new object[] { form, new CancelEventArgs() });
+		}
+		using (MainForm again = new MainForm())
+		{
+			Assert.False(((MenuItem)Field(again, "menuItemMainViewFriends")).Checked);
+			Assert.False(((MenuItem)Field(again, "menuItemMainViewPreview")).Checked);
+			Assert.True(((MenuItem)Field(again, "menuItemViewToolbar")).Checked);
 		}
 	}
 
