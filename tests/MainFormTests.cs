@@ -71,7 +71,7 @@ public class MainFormTests
 			form.Show();
 			TestEnv.PumpUntil(() => false, 1000);
 			Assert.Empty(watcher.Texts);
-			Assert.Equal("Mail Radar", form.Text);
+			Assert.Equal(ProgramName.Name, form.Text);
 			Assert.Equal(7, form.listViewMail.Columns.Count);
 			Assert.True(File.Exists(Database.FileName));
 		}
