@@ -193,6 +193,57 @@ public class MainFormTests
 		}
 	}
 
+	// A mail list longer than its view: hiding the lists and the preview stretches the last column
+	// once and leaves the list idle, and scrolling keeps each Delete check box beside its row
+	[Fact]
+	public void LongMailListSettlesWhenPanelsHideAndCheckBoxesFollowScrolling()
+	{
+		TestEnv.FreshDirectory();
+		using (MessageBoxWatcher watcher = new MessageBoxWatcher())
+		using (MainForm form = new MainForm())
+		{
+			form.Show();
+			MethodInfo newMessage = form.GetType().GetMethod("HandleNewMessage_Event", Members);
+			for (int n = 1; n <= 60; n++)
+			{
+				EmailMessage message = new EmailMessage(n, 200);
+				message.RawMessage = "From: Sender <sender" + n + "@example.org>\r\nSubject: Message " + n + "\r\nDate: Mon, 14 Dec 2026 10:00:00 +0000\r\n\r\nBody.\r\n";
+				newMessage.Invoke(form, new object[] { new MailBox.MailBoxEventArgs(message, n, 60) });
+			}
+			int widthChanges = 0;
+			form.listViewMail.ColumnWidthChanged += delegate { widthChanges++; };
+			form.ToolBarMainFormButtonClick(form, new ToolBarButtonClickEventArgs((ToolBarButton)Field(form, "toolBarButtonViewFriendsBlacklist")));
+			form.ToolBarMainFormButtonClick(form, new ToolBarButtonClickEventArgs((ToolBarButton)Field(form, "toolBarButtonViewPreview")));
+			TestEnv.PumpUntil(() => false, 500);
+			int settled = widthChanges;
+			TestEnv.PumpUntil(() => false, 500);
+			Assert.True(settled > 0);
+			Assert.Equal(settled, widthChanges);
+			int columns = 0;
+			foreach (ColumnHeader column in form.listViewMail.Columns)
+				columns += column.Width;
+			Assert.True(columns >= form.listViewMail.ClientSize.Width - SystemInformation.VerticalScrollBarWidth);
+
+			ArrayList embedded = (ArrayList)typeof(ListViewEx.ListViewEx).GetField("_embeddedControls", Members).GetValue(form.listViewMail);
+			foreach (int index in new int[] { 59, 0 })
+			{
+				form.listViewMail.EnsureVisible(index);
+				TestEnv.PumpUntil(() => false, 300);
+				foreach (object ec in embedded)
+				{
+					ListViewItem item = (ListViewItem)Field(ec, "Item");
+					Control box = (Control)Field(ec, "Control");
+					if (item.Index == index)
+					{
+						Assert.True(box.Visible);
+						Assert.Equal(item.Bounds.Top, box.Top);
+					}
+				}
+			}
+			Assert.Empty(watcher.Texts);
+		}
+	}
+
 	[Fact]
 	public void RefusedLicenceStopsTheReadAndIsSaved()
 	{

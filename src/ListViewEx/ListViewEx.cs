@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
+using System.Reflection;
 using System.Runtime.InteropServices;
 
 namespace ListViewEx
@@ -123,10 +124,22 @@ namespace ListViewEx
 	    {
 		    this.View = View.Details;
 		    this.ColumnClick +=new ColumnClickEventHandler(ListViewExColumnClick);
+		    // Mono scrolls the rows in a child window without painting the list, so a move of
+		    // its scroll bars repaints the list, which puts the embedded controls beside their rows.
+		    foreach (string scrollBar in new string[] { "v_scroll", "h_scroll" })
+		    {
+			    FieldInfo field = typeof(ListView).GetField(scrollBar, BindingFlags.Instance | BindingFlags.NonPublic);
+			    if (field != null) ((ScrollBar)field.GetValue(this)).ValueChanged += new EventHandler(ScrollBarValueChanged);
+		    }
 	    }
 	    #endregion
 
 	    #region Event Handling
+	    private void ScrollBarValueChanged(object o, EventArgs e)
+	    {
+		    Invalidate();
+	    }
+
 	    private void ListViewExColumnClick(object o, ColumnClickEventArgs e)
 	    {
             // Sorts by whatever Sorting and ListViewItemSorter hold; the clicked column is not
@@ -367,6 +380,8 @@ namespace ListViewEx
         #endregion
 
         #region Windows Message handling
+        // The remaining width the last column was last stretched to fill
+        int stretchedFill = -1;
         protected override void WndProc (ref System.Windows.Forms.Message m)
 	    {
             if (updating)
@@ -391,15 +406,15 @@ namespace ListViewEx
 		    switch (m.Msg)
 		    {
 			    case WM_PAINT:
-				    // Outside UpdateItem, each paint stretches the last column to fill the
-				    // remaining width (-2) and keeps column 0 hidden at width 0. Item text lives
-				    // in subitem 1.
+				    // Outside UpdateItem, a paint stretches the last column to fill the remaining
+				    // width (-2) when the list's width or the other columns have changed since the
+				    // last stretch, and keeps column 0 hidden at width 0. Item text lives in subitem 1.
 				    if (!updating && Columns.Count > 1)
                     {
-                        // Setting the width repaints, so it is set only when the column does not fill yet
+                        // Setting the width repaints, so it is set once for each remaining width
                         int fill = ClientSize.Width;
                         for (int c = 0; c < Columns.Count - 1; c++) fill -= Columns[c].Width;
-                        if (Columns[Columns.Count - 1].Width != fill) this.Columns[Columns.Count - 1].Width = -2;
+                        if (fill != stretchedFill) { stretchedFill = fill; this.Columns[Columns.Count - 1].Width = -2; }
                         this.Columns[0].Width = 0;
                     }
 
@@ -416,7 +431,13 @@ namespace ListViewEx
                         }
                         else
                         {
-                            ec.Control.Visible = true;
+                            if (!ec.Control.Visible)
+                            {
+                                // Mono stacks a control that is shown again beneath the list's rows, unless it
+                                // comes last among the controls, just below another embedded control
+                                ec.Control.Visible = true;
+                                ec.Control.SendToBack();
+                            }
                             ec.Control.BackColor = ec.Item.getBackColour();
                             if (this.Focused && this.SelectedItems.Count > 0)
                             {
