@@ -40,14 +40,20 @@ namespace MailRadar {
 			set { userName = value; }
 		}
 
+		// Only the encrypted password is written; a settings file that holds the password in clear
+		// is still read
 		public string Password {
 			get { return password; }
-			set { password = value; }
+			set { password = value; password_encrypted = value == null ? null : new Encryption(value).encrypt(); }
+		}
+
+		public bool ShouldSerializePassword() {
+			return false;
 		}
 
 		public string PasswordEncrypted {
 			get { return password_encrypted; }
-			set { password_encrypted = value; }
+			set { password_encrypted = value; password = value == null ? null : new Encryption().decrypt(value); }
 		}
 
 		public string EmailAddress {
@@ -147,6 +153,12 @@ namespace MailRadar {
 			catch(Exception e) {
 				MessageBox.Show("Problem reading email for Account:" + Description + ":" + e.Message + System.Environment.NewLine+"Please check your account settings", "Error",  MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return false;
+			}
+			finally {
+				try {
+					m_MailBox.Disconnect();
+				}
+				catch {}
 			}
 		}
 

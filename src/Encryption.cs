@@ -8,6 +8,8 @@ namespace MailRadar
 	public class Encryption
 	{
 		private const string password = "<ENCRYPTION_PASSWORD>";
+		private const int SaltSize = 16;
+		private const int IVSize = 16;
 		private string original;
 		private string encrypted;
 		private string decrypted;
@@ -26,25 +28,26 @@ namespace MailRadar
 
 		public string encrypt()
 		{
-			// Generate an MD5 hash based on password
-			// The MD5 is used as the key for 3DES
-			MD5CryptoServiceProvider md5Hasher=new MD5CryptoServiceProvider();
-			byte[] hashedBytes;
-			ASCIIEncoding encoder = new ASCIIEncoding();
-			hashedBytes=md5Hasher.ComputeHash(encoder.GetBytes(password));
-			md5Hasher=null;
+			// A key derived from a hash of the password with a new random salt (PBKDF2), and AES
+			// in CBC mode with a new random IV; the salt and the IV are kept before the cipher text,
+			// so the same value never encrypts the same way twice
+			byte[] salt = new byte[SaltSize];
+			new RNGCryptoServiceProvider().GetBytes(salt);
 
-			// Create a new TripleDES service provider and set the key and the 
-			// mode
-			TripleDESCryptoServiceProvider tdesProvider = new TripleDESCryptoServiceProvider();
-			tdesProvider.Key=hashedBytes;
-			tdesProvider.Mode=CipherMode.ECB;
+			AesCryptoServiceProvider aesProvider = new AesCryptoServiceProvider();
+			aesProvider.Key = Key(PasswordHash(), salt);
+			aesProvider.Mode = CipherMode.CBC;
+			aesProvider.GenerateIV();
 
-			// Set up the encryptor and the streams that will be used and 
-			// encrypt the data
-			byte[] inputBytes=encoder.GetBytes(this.original);
+			// Set up the encryptor and encrypt the data; UTF-8 keeps every character
+			byte[] inputBytes = new UTF8Encoding().GetBytes(this.original);
+			byte[] cipherBytes = aesProvider.CreateEncryptor().TransformFinalBlock(inputBytes, 0, inputBytes.Length);
 
-			encrypted=Convert.ToBase64String(tdesProvider.CreateEncryptor().TransformFinalBlock(inputBytes,0,inputBytes.Length));
+			byte[] outputBytes = new byte[SaltSize + IVSize + cipherBytes.Length];
+			salt.CopyTo(outputBytes, 0);
+			aesProvider.IV.CopyTo(outputBytes, SaltSize);
+			cipherBytes.CopyTo(outputBytes, SaltSize + IVSize);
+			encrypted = Convert.ToBase64String(outputBytes);
 			return encrypted;
 		}
 
@@ -53,19 +56,40 @@ namespace MailRadar
 			this.encrypted = enc;
 			byte[] inputBytes=Convert.FromBase64String(this.encrypted);
 
-			// Create a new TripleDES service provider and set the key and the 
-			// mode
-			TripleDESCryptoServiceProvider tdesProvider = new TripleDESCryptoServiceProvider();
-			tdesProvider.Key=pwdhash;
-			tdesProvider.Mode=CipherMode.ECB;
+			// The salt and the IV that encrypt kept before the cipher text
+			byte[] salt = new byte[SaltSize];
+			byte[] iv = new byte[IVSize];
+			Array.Copy(inputBytes, 0, salt, 0, SaltSize);
+			Array.Copy(inputBytes, SaltSize, iv, 0, IVSize);
+
+			AesCryptoServiceProvider aesProvider = new AesCryptoServiceProvider();
+			aesProvider.Key = Key(pwdhash, salt);
+			aesProvider.Mode = CipherMode.CBC;
+			aesProvider.IV = iv;
 
 			// Set up the decryptor and decrypt the data
-			ASCIIEncoding encoder = new ASCIIEncoding();
-			this.decrypted=encoder.GetString(tdesProvider.CreateDecryptor().TransformFinalBlock(inputBytes, 0, inputBytes.Length));
+			this.decrypted = new UTF8Encoding().GetString(aesProvider.CreateDecryptor().TransformFinalBlock(inputBytes, SaltSize + IVSize, inputBytes.Length - SaltSize - IVSize));
 
-			tdesProvider=null;
+			aesProvider = null;
 			
 			return decrypted;
+		}
+
+		// Decrypts what encrypt gave, with the same password
+		public string decrypt(string enc)
+		{
+			return decrypt(enc, PasswordHash());
+		}
+
+		private static byte[] PasswordHash()
+		{
+			return new SHA256Managed().ComputeHash(new UTF8Encoding().GetBytes(password));
+		}
+
+		// The AES key for a password hash and a salt
+		private static byte[] Key(byte[] pwdhash, byte[] salt)
+		{
+			return new Rfc2898DeriveBytes(pwdhash, salt, 10000).GetBytes(32);
 		}
 
 		public Encryption(string Original)

@@ -15,7 +15,7 @@ public class DatabaseTests
 		db.options.MessageRetrieval = (int)MailBox.message_retrieval.HeadersOnly;
 		db.options.BlackListColour = Color.Red;
 		db.options.UseTimer = true;
-		db.Accounts.Add(new Account("home", "user", "pass", "user@example.org", "pop.example.org", "smtp.example.org", 1110));
+		db.Accounts.Add(new Account("home", "user", "pässwörd", "user@example.org", "pop.example.org", "smtp.example.org", 1110));
 		db.License.LicenseKey = "KEY";
 		db.License.EmailAddress = "user@example.org";
 		db.SaveOptions();
@@ -25,6 +25,10 @@ public class DatabaseTests
 		Assert.Equal(Color.Red.ToArgb(), again.options.BlackListColour.ToArgb());
 		Assert.True(again.options.UseTimer);
 		Assert.Equal("pop.example.org", again.Accounts[0].Pop3Server);
+		// the password is kept encrypted only, never the same way twice
+		Assert.DoesNotContain("pässwörd", File.ReadAllText(Database.FileName));
+		Assert.Equal("pässwörd", again.Accounts[0].Password);
+		Assert.NotEqual(new Encryption("pass").encrypt(), new Encryption("pass").encrypt());
 		// the mail box connects on the saved port, not on 110
 		Assert.Equal(1110, typeof(MailBox).GetField("port", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(again.Accounts[0].mailBox));
 		Assert.Equal("KEY", again.License.LicenseKey);

@@ -200,6 +200,7 @@ namespace MailRadar.EvdaNix
 			retrieved = false;
 
 			from = string.Empty;
+			m_from_email = string.Empty;
 			to = string.Empty;
 			subject = string.Empty;
 			body = string.Empty;
@@ -279,7 +280,8 @@ namespace MailRadar.EvdaNix
 			m_spam_level = "Not Supplied";
 			m_spam_rating = "Not Supplied";
 
-			for(int i = 0, found = 0; i < whole_message.Length && found < 2; i++)
+			// found gains 1 for the level and 2 for the rating, so a repeated header does not end the search
+			for(int i = 0, found = 0; i < whole_message.Length && found < 3; i++)
 			{
 				string up = whole_message[i].ToUpper();
 
@@ -288,14 +290,14 @@ namespace MailRadar.EvdaNix
 					m_spam_level = whole_message[i].Substring(pos + type.Length + 1);
 					m_spam_level = m_spam_level.Trim();
 
-					found++;
+					found |= 1;
 				}
 				else if((pos = up.IndexOf(type_2 + ":")) > -1 && up.Length > type_2.Length + 1 + pos)
 				{
 					m_spam_rating = whole_message[i].Substring(pos + type_2.Length + 1);
 					m_spam_rating = m_spam_rating.Trim();
 
-					found++;
+					found |= 2;
 				}
 
 			}
@@ -376,7 +378,7 @@ namespace MailRadar.EvdaNix
 						from = Parse.From(line);
 
 						m_from_email = Parse.FromEmail(line);
-						m_from_email.Trim();
+						m_from_email = m_from_email.Trim();
 					
 						break;
 					case (int) text_type.typeSubject:

@@ -160,12 +160,15 @@ namespace MailRadar.EvdaNix
 		{
 			try 
 			{
+				// A connection made before is closed, not left open
+				tcpClient.Close();
 				tcpClient = new MailTcpClient(port, m_rec_timeout, m_send_timeout);
 				tcpClient.Connect(server);
 				tcpClient.Login(username, password);
 			}
 			catch(Exception ex)
 			{
+				tcpClient.Close();
 				if(ex is MailException)
 					throw ex;
 				else
@@ -216,13 +219,14 @@ namespace MailRadar.EvdaNix
 				NetworkStream nstream = tcpClient.GetStream();
 				byte[] tempBuffer = new byte[2];
 
-				// I don't know by using this loop if the Stream
-				// could disconnect by accident!.
+				// The server closing the connection before the line ends is an error, not an
+				// empty line
 				int count;
 				do
 				{
 					count = nstream.Read(tempBuffer, 0, 1);
-					if(count <= 0) break;
+					if(count <= 0)
+						throw new MailException("EvdaNix.ResponseFromStream: the server closed the connection");
 
 					list.Add(tempBuffer[0]);
 				}
@@ -378,9 +382,10 @@ namespace MailRadar.EvdaNix
 				
 						FireNewMessage_Event(maillist[i], EmailMessages.Count, maillist.Count);
 
+						// The messages not reached are not known to be gone, so none is removed
 						if(max_emails > -1 && EmailMessages.Count >= max_emails)
 						{
-							break;
+							return;
 						}
 					}
 				}
@@ -406,56 +411,53 @@ namespace MailRadar.EvdaNix
 			}		
 		}
 		
+		// Reads the rest of the reply up to its terminator, which may not have arrived yet
 		private void Flush2()
 		{
-			if(tcpClient.GetStream().DataAvailable)
+			try
 			{
-				try
-				{
-					ASCIIEncoding asciiEncoding = new ASCIIEncoding();
-					
-					NetworkStream nstream = tcpClient.GetStream();
+				ASCIIEncoding asciiEncoding = new ASCIIEncoding();
+				
+				NetworkStream nstream = tcpClient.GetStream();
         
-					string strTemp;
+				string strTemp;
 
+				do
+				{
+					ArrayList list = new ArrayList();
+
+					byte[] tempBuffer = new byte[2];
+
+					// The server closing the connection before the terminator is an error
 					do
 					{
-						ArrayList list = new ArrayList();
-
-						byte[] tempBuffer = new byte[2];
-
-						// I don't know by using this loop if the Stream
-						// could disconnect by accident!.
-						do
+						int count = nstream.Read(tempBuffer, 0, 1);
+						if(count != 1)
 						{
-							int count = nstream.Read(tempBuffer, 0, 1);
-							if(count != 1)
-							{
-								break;
-							}
-							
-							list.Add(new MyByte(tempBuffer[0]));
+							throw new MailException("Error retrieving an email: the server closed the connection");
 						}
-						while(tempBuffer[0] != 10);
-
-						byte[] buffer = new byte[list.Count];
-						for(int i = 0 ; i < list.Count ; i++)
-						{
-							buffer[i] = ((MyByte) list[i]).b;
-						}
-
-						strTemp = asciiEncoding.GetString(buffer, 0, list.Count);
 						
+						list.Add(new MyByte(tempBuffer[0]));
 					}
-					while( strTemp != ".\r\n" );
+					while(tempBuffer[0] != 10);
+
+					byte[] buffer = new byte[list.Count];
+					for(int i = 0 ; i < list.Count ; i++)
+					{
+						buffer[i] = ((MyByte) list[i]).b;
+					}
+
+					strTemp = asciiEncoding.GetString(buffer, 0, list.Count);
+					
 				}
-				catch(Exception ex)
-				{
-					if(ex is MailException)
-						throw ex;
-					else
-						throw new MailException(ex, "Error retrieving an email: " + ex.Message);
-				}
+				while( strTemp != ".\r\n" );
+			}
+			catch(Exception ex)
+			{
+				if(ex is MailException)
+					throw ex;
+				else
+					throw new MailException(ex, "Error retrieving an email: " + ex.Message);
 			}
 		}
 
@@ -628,7 +630,9 @@ namespace MailRadar.EvdaNix
 							
 							// Now delete it off the POP3 server ...
 							WriteToStream("DELE " + msg.MessageNumber + "\r\n");
-							tcpClient.CompleteResponseFromStream();
+							string response = tcpClient.CompleteResponseFromStream();
+							if(response.Substring(0, 3) != OKString)
+								throw new MailException("Error deleting message " + msg.MessageNumber + ": " + response);
 
 							// Remove it from list - the user doesn't have to refresh
 							// or reload their emails again with this command

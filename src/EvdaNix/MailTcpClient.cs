@@ -59,7 +59,10 @@ namespace MailRadar.EvdaNix
 
 			public void Add(byte[] bytes, int byte_count)
 			{
-				buff.Add(bytes);
+				// A copy, as the caller reads the next chunk into the same array
+				byte[] chunk = new byte[byte_count];
+				Array.Copy(bytes, chunk, byte_count);
+				buff.Add(chunk);
 				total_bytes += byte_count;
 			}
 		}
@@ -127,8 +130,6 @@ namespace MailRadar.EvdaNix
 
 				if (result.Substring(0, 3) != _OKString)
 					throw new MailException("Disconnect failed: " + result);	        
-
-				base.Close();
 			}
 			catch(Exception ex)
 			{
@@ -136,6 +137,10 @@ namespace MailRadar.EvdaNix
 					throw ex;
 				else
 					throw new MailException(ex.InnerException, "Disconnect failed: " + ex.Message);
+			}
+			finally
+			{
+				base.Close();
 			}
 		}
 
@@ -168,7 +173,9 @@ namespace MailRadar.EvdaNix
 					if(all_bytes > 0)
 						the_buffer.Add(_buffer, all_bytes); // we don't always get the whole buffer in
 				
-				} while (all_bytes >= _buffer.Length && nstream.DataAvailable);
+					// A reply may come in several chunks: read on while more is waiting or the last
+					// chunk did not end a line
+				} while (all_bytes > 0 && (nstream.DataAvailable || _buffer[all_bytes - 1] != 10));
 
 				
 				return the_buffer.EncodedBuffer();
