@@ -181,8 +181,10 @@ namespace MailRadar
 		//swaps the ordering columns with the next higher column
 		public void MoveDown (int index)
 		{
+			// The first column stays first as well: every row keeps its Delete check box in list
+			// column 1
 			int newIndex = FindNextHigherVisibleIndex(index);
-			if (newIndex != index)
+			if (newIndex != index && index > 0)
 			{
 				int t = m_listViewColumnConfigurations[index].Order;
 				m_listViewColumnConfigurations[index].Order=m_listViewColumnConfigurations[newIndex].Order;

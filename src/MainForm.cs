@@ -15,6 +15,11 @@ namespace MailRadar
 	{
 		const string html = "html";
 		const string plain = "plain";
+		// Scripts, event handler attributes and script addresses in a message's HTML, dropped
+		// before the preview shows it so that nothing from the sender runs
+		static readonly System.Text.RegularExpressions.Regex messageScript = new System.Text.RegularExpressions.Regex(
+			@"<script\b.*?(</script\s*>|$)|(?<=<[^<>]*)(\son\w+\s*=\s*(""[^""]*""|'[^']*'|[^\s>]*)|(java|vb)script\s*:|expression\s*\()",
+			System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
 
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.ToolBarButton toolBarButton1;
@@ -384,6 +389,8 @@ namespace MailRadar
 				{
 					MessageBox.Show(loadExp.InnerException.Message, "Inner Error: Source: " + loadExp.InnerException.Source );
 				}
+				// A half-built window is not run
+				throw;
 			}
 		}
 
@@ -1450,13 +1457,17 @@ namespace MailRadar
 
 				if ( DB.options.DisplayNewUntilClicked == false )
 				{
-					listViewMail.BeginUpdate();
-					for ( int i=0;i<listViewMail.Items.Count;i++ )
+					// The mail list belongs to the window's thread
+					this.Invoke ( (DelegateVoidNoParms) delegate
 					{
-						ListViewItemMail li = (ListViewItemMail)listViewMail.Items[i];
-						li.setRegularFont();
-					}
-					listViewMail.EndUpdate();
+						listViewMail.BeginUpdate();
+						for ( int i=0;i<listViewMail.Items.Count;i++ )
+						{
+							ListViewItemMail li = (ListViewItemMail)listViewMail.Items[i];
+							li.setRegularFont();
+						}
+						listViewMail.EndUpdate();
+					} );
 				}
 
 				m_newMail_notified = false;
@@ -1478,7 +1489,8 @@ namespace MailRadar
 					account.mailBox.DeleteMessageEvent -= new MailRadar.EvdaNix.MailBox.DeleteMessageHandler ( DeleteMessage_Event );
 					account.mailBox.ProgressEvent -= new MailRadar.EvdaNix.MailBox.ProgressHandler ( Progress_Event );
 
-					if ( mail_limit > -1 )
+					// An account that could not be read has no message list
+					if ( mail_limit > -1 && account.mailBox.EmailMessages != null )
 					{
 						mail_limit -= account.mailBox.EmailMessages.Count;
 					}
@@ -1500,6 +1512,11 @@ namespace MailRadar
 			}
 			catch ( ThreadInterruptedException )
 			{
+			}
+			catch ( Exception e )
+			{
+				// Uncaught, it would end the program from this pool thread
+				MessageBox.Show ( "Problem reading email : " + e.Message, "Error" );
 			}
 
 
@@ -1630,7 +1647,7 @@ namespace MailRadar
 					listViewMail[i].Message.Body=string.Empty;
 				}
 
-				listViewMail[i].Message.Body.Trim();
+				listViewMail[i].Message.Body = listViewMail[i].Message.Body.Trim();
 				if ( listViewMail[i].Message.Body.Length > 0 )
 				{
 					richTextBoxRawMessage.Text = listViewMail[i].Message.Body;
@@ -1710,7 +1727,7 @@ namespace MailRadar
 					sData = sData.Replace("=0D","");
 					sData = sData.Replace("=0A","");
 					sData = sData.Replace("=92","'");
-					sData = sData.Replace("=20","");
+					sData = sData.Replace("=20"," ");
 					sData = sData.Replace("=3D","=");
 					sData = sData.Replace("=3F","?");
 					sData = sData.Replace("=A3","£");
@@ -1727,10 +1744,10 @@ namespace MailRadar
 						sData = sData.Replace("=0D=0A","");
 						sData = sData.Replace("=0D","");
 						sData = sData.Replace("=0A","");
-						sData = sData.Replace("=20","");
+						sData = sData.Replace("=20"," ");
 						sData = sData.Replace("=A9","");
 						sData = sData.Replace("=09","");
-						sData = sData.Replace("3D","");
+						sData = sData.Replace("=3D","=");
 						sData = sData.Replace("=3D","");
 						sData = sData.Replace("=.","");
 						sData = sData.Replace("..",".");
@@ -1748,7 +1765,7 @@ namespace MailRadar
 							data += temp1;
 						}
 
-						lwBrowserMail.writeln(data);
+						lwBrowserMail.writeln(messageScript.Replace(data, ""));
 					}
 				}
 			}			

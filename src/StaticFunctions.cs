@@ -69,17 +69,21 @@ namespace MailRadar
 
 		public int ReadInt(string fieldName)
 		{ 
-			RegistryKey key = Registry.CurrentUser.OpenSubKey(SubKey);
-			int ret = (int)key.GetValue(fieldName); 
-			return ret;
+			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(SubKey))
+			{
+				int ret = (int)key.GetValue(fieldName); 
+				return ret;
+			}
 		}
 
 		public void Write(string fieldName, int value) 
 		{
 			// CreateSubKey opens the key if it already exists, so the first write needs no
 			// separate create step.
-			RegistryKey key = Registry.CurrentUser.CreateSubKey(SubKey);
-			key.SetValue(fieldName, value); 
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(SubKey))
+			{
+				key.SetValue(fieldName, value); 
+			}
 		}
 
 		public string SubKey {
@@ -184,10 +188,11 @@ namespace MailRadar
 					arrayDate2[cnt] = ((string)arrayDate2[cnt]).Trim ();
 					arrayDate2[cnt] = ((string)arrayDate2[cnt]).ToUpper ();
 					// Adjacent separators, such as a comma followed by a space, produce the empty
-					// tokens removed here.
+					// tokens removed here; the token moved into this place is looked at next.
 					if (((string)arrayDate2[cnt]).Length < 1)
 					{
 						arrayDate2.RemoveAt (cnt);
+						cnt--;
 					}
 				}
 				Match m = numberPattern.Match((string)arrayDate2[0]);

@@ -105,6 +105,8 @@ public class FormOptionsTests
 		Database db = DatabaseWithColumns();
 		using (FormOptions form = new FormOptions(OpenXml(), db))
 		{
+			form.listBoxColumns.SelectedItem = "Delete";
+			Click(form, "buttonMoveDown");
 			form.listBoxColumns.SelectedItem = "From";
 			Click(form, "buttonMoveUp");
 			form.listBoxColumns.SelectedItem = "Size";
@@ -113,6 +115,7 @@ public class FormOptionsTests
 
 			Assert.True(form.m_dirtyView);
 		}
+		Assert.Equal(0, Column(db, "Delete").Order);
 		Assert.Equal(2, Column(db, "From").Order);
 		Assert.Equal(3, Column(db, "Subject").Order);
 		Assert.False(Column(db, "Size").Visible);

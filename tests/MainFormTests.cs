@@ -39,6 +39,16 @@ public class MainFormTests
 		return count;
 	}
 
+	// A loopback port nothing listens on
+	static int FreePort()
+	{
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		return port;
+	}
+
 	// The main window with one account on the sample mailbox, and the licence state set behind the check
 	static MainForm StartWithSampleAccount()
 	{
@@ -132,6 +142,41 @@ public class MainFormTests
 		}
 	}
 
+	// An account that cannot be read has no message list for the mail limit
+	[Fact]
+	public void UnreachableAccountWithAMailLimitEndsTheRetrieveWithAMessage()
+	{
+		TestEnv.FreshDirectory();
+		int port = FreePort();
+		Database db = new Database();
+		db.options.LimitEmails = true;
+		db.options.EmailLimit = 10;
+		db.Accounts.Add(new Account("closed", "sample", "sample", "sample@localhost", "127.0.0.1", "", port));
+		db.SaveOptions();
+		using (MessageBoxWatcher watcher = new MessageBoxWatcher())
+		using (MainForm form = new MainForm())
+		{
+			((Database)Field(form, "DB")).License.Checked = true;
+			form.Show();
+			Retrieve(form);
+			Assert.False(((ToolBarButton)Field(form, "toolBarButtonCancel")).Enabled);
+			Assert.Single(watcher.Texts);
+		}
+	}
+
+	[Fact]
+	public void ListsThatCannotBeOpenedStopTheStart()
+	{
+		TestEnv.FreshDirectory();
+		Directory.CreateDirectory("DBKeyWords.xml");
+		using (MessageBoxWatcher watcher = new MessageBoxWatcher())
+		{
+			Assert.ThrowsAny<Exception>(() => new MainForm());
+			TestEnv.PumpUntil(() => watcher.Texts.Count > 0, 5000);
+			Assert.NotEmpty(watcher.Texts);
+		}
+	}
+
 	[Fact]
 	public void PreviewShowsTheSelectedMailAsHtmlTextOrRaw()
 	{
@@ -153,6 +198,31 @@ public class MainFormTests
 			Assert.DoesNotContain("<html>", text.Text);
 			((RadioButton)Field(form, "radioButtonPreviewRawText")).Checked = true;
 			Assert.Contains("Content-Type: multipart/alternative", text.Text);
+			Assert.Empty(watcher.Texts);
+		}
+	}
+
+	[Fact]
+	public void HtmlPreviewDropsTheSendersScripts()
+	{
+		TestEnv.FreshDirectory();
+		using (MessageBoxWatcher watcher = new MessageBoxWatcher())
+		using (MainForm form = new MainForm())
+		{
+			form.Show();
+			EmailMessage message = new EmailMessage(1, 300);
+			message.RawMessage = "From: Promo <promo@spam.example>\r\nSubject: Offer\r\nContent-Type: text/html\r\n\r\n"
+				+ "<html><body onload=\"alert(1)\"><script>alert(2)</script><a href=\"javascript:alert(3)\">Our offer</a></body></html>\r\n";
+			form.GetType().GetMethod("HandleNewMessage_Event", Members).Invoke(form, new object[] { new MailBox.MailBoxEventArgs(message, 1, 1) });
+			form.listViewMail.Items[0].Selected = true;
+			TestEnv.PumpUntil(() => false, 300);
+
+			object document = ((AxSHDocVw.AxWebBrowser)Field(form, "lwBrowserMail")).Document;
+			string markup = Field(document, "markup").ToString();
+			Assert.Contains("Our offer</a>", markup);
+			Assert.DoesNotContain("onload", markup);
+			Assert.DoesNotContain("<script", markup);
+			Assert.DoesNotContain("javascript:", markup);
 			Assert.Empty(watcher.Texts);
 		}
 	}
@@ -240,6 +310,15 @@ public class MainFormTests
 					}
 				}
 			}
+
+			// the boxes are shown in Details view only, the view the list starts in
+			PropertyDescriptor view = TypeDescriptor.GetProperties(form.listViewMail)["View"];
+			Assert.False(view.ShouldSerializeValue(form.listViewMail));
+			form.listViewMail.View = View.List;
+			form.listViewMail.Refresh();
+			TestEnv.PumpUntil(() => false, 300);
+			foreach (object ec in embedded)
+				Assert.False(((Control)Field(ec, "Control")).Visible);
 			Assert.Empty(watcher.Texts);
 		}
 	}
@@ -248,10 +327,7 @@ public class MainFormTests
 	public void RefusedLicenceStopsTheReadAndIsSaved()
 	{
 		TestEnv.FreshDirectory();
-		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-		free.Start();
-		int port = ((IPEndPoint)free.LocalEndpoint).Port;
-		free.Stop();
+		int port = FreePort();
 		using (Process licence = Process.Start("python3", Path.Combine(TestEnv.RepoRoot(), "stubs", "licence_server.py") + " " + port))
 		using (MessageBoxWatcher watcher = new MessageBoxWatcher())
 		using (MainForm form = new MainForm())

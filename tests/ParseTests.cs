@@ -93,4 +93,18 @@ public class ParseTests
 		Assert.Equal("text/plain", Part(m, 0).ContentType);
 		Assert.Equal("Just text.", m.Body.Trim());
 	}
+
+	[Fact]
+	public void MessageWithoutFromHasNoSenderOrDomain()
+	{
+		EmailMessage m = Parsed("To: ann@example.org", "Subject: Anonymous", "", "Text.");
+		Assert.Equal("", m.FromEmail());
+		Assert.Equal("", m.FromDomain());
+	}
+
+	[Fact]
+	public void DateWithARunOfSeparatorsIsRead()
+	{
+		Assert.Equal(new System.DateTime(2025, 3, 4, 14, 30, 10), MailRadar.General.ParseDate("Tue, 4 Mar 2025   14:30:10 +0000"));
+	}
 }

@@ -9,8 +9,8 @@ namespace DALDAREN
     {
         public MSHTML.IHTMLDocument2 doc;
         /// <summary>
-        /// doc stays null until this runs, and clear, writeln and close all need it. It is read
-        /// right after Navigate.
+        /// Opens the empty document that clear, writeln and close write to. The navigation may
+        /// finish after this returns, so clear reads the document again while doc is null.
         /// </summary>
         public void StartWithEmptyDocument()
         {
@@ -22,6 +22,7 @@ namespace DALDAREN
 
         public void clear()
         {
+            if (doc == null) doc = base.Document as MSHTML.IHTMLDocument2;
             doc.clear();
         }
 

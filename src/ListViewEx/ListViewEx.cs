@@ -328,7 +328,7 @@ namespace ListViewEx
 		    return (CheckBox)GetEmbeddedControl(itm, col);
 	    }
 
-	    [DefaultValue(System.Windows.Forms.View.LargeIcon)]
+	    [DefaultValue(System.Windows.Forms.View.Details)]
 	    public new View View 
 	    {
 		    get
@@ -353,10 +353,11 @@ namespace ListViewEx
         private RECT GetWindowRECT()
         {
             RECT rect;
-            rect.left = Left;
-            rect.right = Right;
-            rect.top = Top;
-            rect.bottom = Bottom;
+            // The list's own client area, as ValidateRect takes it
+            rect.left = 0;
+            rect.right = ClientSize.Width;
+            rect.top = 0;
+            rect.bottom = ClientSize.Height;
             return rect;
         }
         /// <summary>
@@ -423,8 +424,9 @@ namespace ListViewEx
                         // Calculate correct bounds for embedded control (may have been scrolled horizontally)
                         Rectangle r = GetSubItemBounds(ec.Item, ec.Column);
                         // Rows scrolled up under the header are hidden rather than drawn over it;
-                        // Font.Height stands in for the header height.
-                        if (this.HeaderStyle != ColumnHeaderStyle.None && r.Top < Font.Height)
+                        // Font.Height stands in for the header height. Outside Details view the
+                        // controls stay hidden.
+                        if (View != View.Details || this.HeaderStyle != ColumnHeaderStyle.None && r.Top < Font.Height)
                         {
                             // we hit the header
                             ec.Control.Visible = false;

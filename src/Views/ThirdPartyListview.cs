@@ -151,6 +151,7 @@ namespace MailRadar.Views
 				}
 			}
 			while (fd.email.Length > 0);
+			fd.Dispose();
 		}
 
 		private void Clear_Click(object sender, EventArgs e)
