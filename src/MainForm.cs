@@ -7,6 +7,7 @@ namespace MailRadar
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	using System.Threading; 
+	using System.Text.RegularExpressions;
 	using System.Management; 
 	using LWMail;
 	using MailRadar.EvdaNix;
@@ -17,9 +18,9 @@ namespace MailRadar
 		const string plain = "plain";
 		// Scripts, event handler attributes and script addresses in a message's HTML, dropped
 		// before the preview shows it so that nothing from the sender runs
-		static readonly System.Text.RegularExpressions.Regex messageScript = new System.Text.RegularExpressions.Regex(
+		static readonly Regex messageScript = new Regex(
 			@"<script\b.*?(</script\s*>|$)|(?<=<[^<>]*)(\son\w+\s*=\s*(""[^""]*""|'[^']*'|[^\s>]*)|(java|vb)script\s*:|expression\s*\()",
-			System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
+			RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.ToolBarButton toolBarButton1;
@@ -1489,8 +1490,7 @@ namespace MailRadar
 					account.mailBox.DeleteMessageEvent -= new MailRadar.EvdaNix.MailBox.DeleteMessageHandler ( DeleteMessage_Event );
 					account.mailBox.ProgressEvent -= new MailRadar.EvdaNix.MailBox.ProgressHandler ( Progress_Event );
 
-					// An account that could not be read has no message list
-					if ( mail_limit > -1 && account.mailBox.EmailMessages != null )
+					if ( mail_limit > -1 )
 					{
 						mail_limit -= account.mailBox.EmailMessages.Count;
 					}

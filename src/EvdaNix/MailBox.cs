@@ -74,6 +74,8 @@ namespace MailRadar.EvdaNix
 		public MailBox(int Port, int rec_timeout, int send_timeout)
 		{
 			tcpClient = new MailTcpClient(port, rec_timeout, send_timeout);
+			// Empty until the first retrieve, also when that retrieve fails
+			m_EmailMessages = new EmailMessageList();
 			port = Port;
 			m_rec_timeout = rec_timeout;
 			m_send_timeout = send_timeout;
