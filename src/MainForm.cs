@@ -182,16 +182,16 @@ namespace MailRadar
 			if ( DB.options.LVMailConfiguration == null )
 			{
 				DB.options.LVMailConfiguration = new ListViewConfiguration();
-				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration(0, true, 0, "Delete", 50, HorizontalAlignment.Center, typeof(ListViewTextSort)));
-				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration(1, true, 1, "Size", 50, HorizontalAlignment.Right, typeof(ListViewEmailSizeSort)));
-				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration(2, true, 2, "Subject", 200, HorizontalAlignment.Left, typeof(ListViewTextSort)));
-				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration(3, true, 3, "From", 150, HorizontalAlignment.Left, typeof(ListViewTextSort)));
-				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration(4, true, 4, "To", 150, HorizontalAlignment.Left, typeof(ListViewTextSort)));
-				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration(5, true, 5, "Date", 150, HorizontalAlignment.Left, typeof(ListViewEmailDateSort)));
-				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration(6, false, 6, "Message Id", 150, HorizontalAlignment.Left,typeof(ListViewTextSort)));
-				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration(7, false, 7, "Status", 150, HorizontalAlignment.Left,typeof(ListViewTextSort)));
-				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration(8, false, 8, "ISP Spam Level", 150, HorizontalAlignment.Left,typeof(ListViewTextSort)));
-				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration(9, false, 9, "ISP Spam Rating", 150, HorizontalAlignment.Right,typeof(ListViewSpamRatingSort)));
+				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration((int)ListViewMail.lvMailColumnSignature.Delete, true, 0, "Delete", 50, HorizontalAlignment.Center, typeof(ListViewTextSort)));
+				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration((int)ListViewMail.lvMailColumnSignature.Size, true, 1, "Size", 50, HorizontalAlignment.Right, typeof(ListViewEmailSizeSort)));
+				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration((int)ListViewMail.lvMailColumnSignature.Subject, true, 2, "Subject", 200, HorizontalAlignment.Left, typeof(ListViewTextSort)));
+				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration((int)ListViewMail.lvMailColumnSignature.From, true, 3, "From", 150, HorizontalAlignment.Left, typeof(ListViewTextSort)));
+				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration((int)ListViewMail.lvMailColumnSignature.To, true, 4, "To", 150, HorizontalAlignment.Left, typeof(ListViewTextSort)));
+				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration((int)ListViewMail.lvMailColumnSignature.Date, true, 5, "Date", 150, HorizontalAlignment.Left, typeof(ListViewEmailDateSort)));
+				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration((int)ListViewMail.lvMailColumnSignature.MessageId, false, 6, "Message Id", 150, HorizontalAlignment.Left,typeof(ListViewTextSort)));
+				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration((int)ListViewMail.lvMailColumnSignature.ThirdPartyStatus, false, 7, "Status", 150, HorizontalAlignment.Left,typeof(ListViewTextSort)));
+				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration((int)ListViewMail.lvMailColumnSignature.ISPSpamLevel, false, 8, "ISP Spam Level", 150, HorizontalAlignment.Left,typeof(ListViewTextSort)));
+				DB.options.LVMailConfiguration.Add ( new ListViewColumnConfiguration((int)ListViewMail.lvMailColumnSignature.ISPSpamRating, false, 9, "ISP Spam Rating", 150, HorizontalAlignment.Right,typeof(ListViewSpamRatingSort)));
 				DB.SaveOptions();
 			}
 
@@ -368,15 +368,15 @@ namespace MailRadar
 
 				formPersistence.RestoreAll();
 
-				if ( DB.options.PreviewMode == 0 )
+				if ( DB.options.PreviewMode == (int)LWMail.EmailAccount.enumPreviewMode.HTML )
 				{
 					radioButtonPreviewHtml.Checked=true;
 				}
-				else if ( DB.options.PreviewMode == 1 )
+				else if ( DB.options.PreviewMode == (int)LWMail.EmailAccount.enumPreviewMode.TEXT )
 				{
 					radioButtonPreviewText.Checked=true;
 				}
-				else if ( DB.options.PreviewMode == 2 )
+				else if ( DB.options.PreviewMode == (int)LWMail.EmailAccount.enumPreviewMode.RAWTEXT )
 				{
 					radioButtonPreviewRawText.Checked=true;
 				}
@@ -1123,7 +1123,7 @@ namespace MailRadar
 
 		public EmailClassification ClassifyEmail ( MailRadar.EvdaNix.EmailMessage msg )
 		{
-			EmailClassification ec = new EmailClassification ( 0, "Unclassified" );
+			EmailClassification ec = new EmailClassification ( (int)EmailClassification.enumStatus.Unconfirmed, "Unclassified" );
 
 			if (xmlDatabase.ThirdParties(2).IsEmailAddressInList(msg.FromEmail()) == true )
 			{
@@ -1196,12 +1196,12 @@ namespace MailRadar
 			dtFormatInfo.LongDatePattern = "dd MMMM yyyy";
 			dtTimeFormatInfo.LongTimePattern = "HH:mm:ss";
 
-			al.Add ( new DataItem ( 1, Convert.ToString( Math.Round ( (double)args.email_message.MessageSize/(double)1024  ,1) ) + "k" ) );
-			al.Add ( new DataItem ( 2, args.email_message.Subject ) );
-			al.Add ( new DataItem ( 3, args.email_message.From ) );
-			al.Add ( new DataItem ( 4, args.email_message.To ) );
-			al.Add ( new DataItem ( 5, dateTime.ToString("D", dtFormatInfo) + " " + dateTime.ToString("T", dtTimeFormatInfo) ) );
-			al.Add ( new DataItem ( 6, args.email_message.MessageId ) );
+			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.Size, Convert.ToString( Math.Round ( (double)args.email_message.MessageSize/(double)1024  ,1) ) + "k" ) );
+			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.Subject, args.email_message.Subject ) );
+			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.From, args.email_message.From ) );
+			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.To, args.email_message.To ) );
+			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.Date, dateTime.ToString("D", dtFormatInfo) + " " + dateTime.ToString("T", dtTimeFormatInfo) ) );
+			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.MessageId, args.email_message.MessageId ) );
 
 			if ( 
 				(( ec.status == (int)EmailClassification.enumStatus.SpamCop ) && ( DB.options.ThirdPartyAddToBlackList == true )) ||
@@ -1210,10 +1210,10 @@ namespace MailRadar
 			{
 				applicationEventsController.NewThirdParty ( new ThirdParty( 0,  1, args.email_message.FromEmail() ) );
 			}
-			al.Add ( new DataItem ( 7, ec.status_text ) );
+			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.ThirdPartyStatus, ec.status_text ) );
 
-			al.Add ( new DataItem ( 8, args.email_message.ISPSpamLevel ) );
-			al.Add ( new DataItem ( 9, args.email_message.ISPSpamRating ) );
+			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.ISPSpamLevel, args.email_message.ISPSpamLevel ) );
+			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.ISPSpamRating, args.email_message.ISPSpamRating ) );
 
 			ListViewItemMail lvimMail = new ListViewItemMail( args.email_message, ec );
 
@@ -1758,7 +1758,7 @@ namespace MailRadar
 						for ( int j=0;j<temp.Length;j++ )
 						{
 							string temp1 = temp[j];
-							if ( (temp1.Length > 0) && ( temp1[temp1.Length-1] == (char)(0x3D) ) )
+							if ( (temp1.Length > 0) && ( temp1[temp1.Length-1] == '=' ) )
 							{
 								temp1 = temp1.Substring(0,temp1.Length-1);
 							}

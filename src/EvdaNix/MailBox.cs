@@ -616,7 +616,7 @@ namespace MailRadar.EvdaNix
 				for(int i = 0; i < maillist.Count && deleted_so_far < marked_for_deletion_count; i++)
 				{
 					FireProgress_Event(i, EmailMessages.Count + deleted_so_far);
-					EmailMessage msg = Retrieve(maillist[i], 0, 0);
+					EmailMessage msg = Retrieve(maillist[i], (int) message_retrieval.HeadersOnly, 0);
 
 					for(int j = 0; j < EmailMessages.Count; j++)
 					{
