@@ -210,7 +210,7 @@ namespace MailRadar
 			{
 				// Both branches set the box, so calling this again after a reclassification also
 				// clears an earlier mark.
-				if (((ListViewItemMail)this[s]).Classification.status == (int)ListViewItemMail.ListViewItemMailStatus.BlackList)
+				if (this[s].Classification.status == (int)ListViewItemMail.ListViewItemMailStatus.BlackList)
 				{//blacklisted
 					GetEmbeddedCheckBox(Items[s], emailDeleteSignature).Checked = true;
 					return;
@@ -230,7 +230,7 @@ namespace MailRadar
 				{
 					// Unlike MarkItemIfBlacklisted, rows that are not blacklisted keep any mark
 					// they already have.
-					if (((ListViewItemMail)this[i]).Classification.status == (int)ListViewItemMail.ListViewItemMailStatus.BlackList)
+					if (this[i].Classification.status == (int)ListViewItemMail.ListViewItemMailStatus.BlackList)
 					{//blacklisted
 						GetEmbeddedCheckBox(Items[i], emailDeleteSignature).Checked = true;
 					}
@@ -251,7 +251,7 @@ namespace MailRadar
 				{
 					if (GetEmbeddedCheckBox(Items[i], emailDeleteSignature).Checked)
 					{
-						((ListViewItemMail)this[i]).Message.Delete = true;
+						this[i].Message.Delete = true;
 						retval = true;
 					}
 				}
@@ -292,7 +292,7 @@ namespace MailRadar
 		/// </summary>
 		public void UpdateStatusColumn (int s)//Status = 7
 		{
-			lvConfiguration.UpdateSubItem(((ListViewItemMail)this.Items[s]), (int)lvMailColumnSignature.ThirdPartyStatus, ((ListViewItemMail)this.Items[s]).Classification.status_text);
+			lvConfiguration.UpdateSubItem(this[s], (int)lvMailColumnSignature.ThirdPartyStatus, this[s].Classification.status_text);
 		}
 
 		public ListViewMail()

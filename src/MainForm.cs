@@ -1196,7 +1196,7 @@ namespace MailRadar
 			dtFormatInfo.LongDatePattern = "dd MMMM yyyy";
 			dtTimeFormatInfo.LongTimePattern = "HH:mm:ss";
 
-			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.Size, Convert.ToString( Math.Round ( (double)args.email_message.MessageSize/(double)1024  ,1) ) + "k" ) );
+			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.Size, Convert.ToString( Math.Round ( (double)args.email_message.MessageSize/1024  ,1) ) + "k" ) );
 			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.Subject, args.email_message.Subject ) );
 			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.From, args.email_message.From ) );
 			al.Add ( new DataItem ( (int)ListViewMail.lvMailColumnSignature.To, args.email_message.To ) );
@@ -1269,8 +1269,7 @@ namespace MailRadar
 		private void NewMessage_Event(Object sender, MailRadar.EvdaNix.MailBox.MailBoxEventArgs args )
 		{
 			DelegateHandleNewMessage_Event dInv = new DelegateHandleNewMessage_Event ( HandleNewMessage_Event );
-			Delegate[] dary = dInv.GetInvocationList();
-			this.Invoke(dary[0],new object[] { args } );
+			this.Invoke(dInv,new object[] { args } );
 		}
 
 		private void HandleDeleteMessage_Event ( int current_count, int total, string message_id )
@@ -1284,9 +1283,7 @@ namespace MailRadar
 
 			for ( i=0;i<listViewMail.Items.Count;i++ )
 			{
-				ListViewItemMail lvim = (ListViewItemMail)listViewMail.Items[i];
-
-				if ( lvim.Message.MessageId == message_id )
+				if ( listViewMail[i].Message.MessageId == message_id )
 				{
 					int iColIndex = DB.options.LVMailConfiguration.indexOfSignature ( (int)ListViewMail.lvMailColumnSignature.Delete );
 
@@ -1306,8 +1303,7 @@ namespace MailRadar
 		private void DeleteMessage_Event(Object sender, MailRadar.EvdaNix.MailBox.MailBoxEventArgs args )
 		{
 			DelegateHandleDeleteMessage_Event dInv = new DelegateHandleDeleteMessage_Event ( HandleDeleteMessage_Event );
-			Delegate[] dary = dInv.GetInvocationList();
-			this.BeginInvoke(dary[0],new object[] { args.current_count, args.total, args.email_message.MessageId } );
+			this.BeginInvoke(dInv,new object[] { args.current_count, args.total, args.email_message.MessageId } );
 		}
 
 		private delegate void DelegateHandleDeleteMessage_Event ( int i1, int i2, string s );
@@ -1315,8 +1311,7 @@ namespace MailRadar
 		private void Progress_Event (Object sender, MailRadar.EvdaNix.MailBox.MailBoxEventArgs args)
 		{
 			ProgressDelegate dInv = new ProgressDelegate ( statusBarProgessPanel.Step );
-			Delegate[] dary = dInv.GetInvocationList();
-			this.BeginInvoke(dary[0],new object[] { args.current_count, args.total } );
+			this.BeginInvoke(dInv,new object[] { args.current_count, args.total } );
 		}
 
 		public void enableTimerReadMail()
@@ -1464,8 +1459,7 @@ namespace MailRadar
 						listViewMail.BeginUpdate();
 						for ( int i=0;i<listViewMail.Items.Count;i++ )
 						{
-							ListViewItemMail li = (ListViewItemMail)listViewMail.Items[i];
-							li.setRegularFont();
+							listViewMail[i].setRegularFont();
 						}
 						listViewMail.EndUpdate();
 					} );

@@ -71,8 +71,7 @@ namespace MailRadar
 		{ 
 			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(SubKey))
 			{
-				int ret = (int)key.GetValue(fieldName); 
-				return ret;
+				return (int)key.GetValue(fieldName); 
 			}
 		}
 
@@ -102,11 +101,10 @@ namespace MailRadar
 			// NumberStyles.Any with the invariant culture accepts group separators, currency
 			// symbols and exponents. This means "1,234.5" counts as numeric whatever the user's
 			// locale.
-			bool bIsNumeric = double.TryParse(Convert.ToString(Expression), 
+			return double.TryParse(Convert.ToString(Expression), 
 				System.Globalization.NumberStyles.Any,
 				System.Globalization.NumberFormatInfo.InvariantInfo, 
 				out double dNum);
-			return bIsNumeric;
 		}
 
 		public static string ExtractDomain(string email)
@@ -178,8 +176,7 @@ namespace MailRadar
 			{
 				string seperatorChar = " ,.:";
 				char[] seperators = seperatorChar.ToCharArray ();
-				string[] arrayDate = null;
-				arrayDate = date.Split (seperators);
+				string[] arrayDate = date.Split (seperators);
 				ArrayList arrayDate2 = new ArrayList (arrayDate);
 				Regex numberPattern = new Regex(@"^\d+$");
 				int cnt;
