@@ -49,8 +49,8 @@ namespace MailRadar {
 			innerList.RemoveAt(i);
 		}
 
-		public void Sort(int i1, int i2) {
-			innerList.Sort(i1, i2, new AccountComparer());
+		public void Sort(int index, int count) {
+			innerList.Sort(index, count, new AccountComparer());
 		}
 		#endregion
 		

@@ -8,7 +8,7 @@ namespace MailRadar {
 	#region EALVRule
 	public sealed class EALVRule {
 		private Rule m_rule;
-		private bool m_evalute_to;
+		private bool m_evaluate_to;
 
 		public Rule Rule {
 			get {
@@ -18,13 +18,13 @@ namespace MailRadar {
 
 		public bool EvaluateTo {
 			get {
-				return m_evalute_to;
+				return m_evaluate_to;
 			}
 		}
 
 		public EALVRule(Rule r, bool e) {
 			m_rule = r;
-			m_evalute_to = e;
+			m_evaluate_to = e;
 		}
 	}
 	#endregion

@@ -41,11 +41,11 @@ namespace MailRadar
 			innerList.Sort(new ListViewColumnConfigurationComparer());
 		}
 		/// <summary>
-		/// Sorts i2 items starting at index i1, by Order.
+		/// Sorts count items starting at index, by Order.
 		/// </summary>
-		public void Sort (int i1, int i2)
+		public void Sort (int index, int count)
 		{
-			innerList.Sort(i1, i2, new ListViewColumnConfigurationComparer());
+			innerList.Sort(index, count, new ListViewColumnConfigurationComparer());
 		}
 
 		public int Count 

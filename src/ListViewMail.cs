@@ -152,14 +152,14 @@ namespace MailRadar
 
 		public int indexDeleteColumn ()
 		{
-			int emailDeleteSignature = lvConfiguration.indexOfSignature((int)ListViewMail.lvMailColumnSignature.Delete);
-			if (emailDeleteSignature > -1)
+			int deleteColumn = lvConfiguration.indexOfSignature((int)ListViewMail.lvMailColumnSignature.Delete);
+			if (deleteColumn > -1)
 			{
 				// Example: Delete at configuration index 0 maps to list column 1, just after the
 				// state column.
-				emailDeleteSignature++;//+1 because of the state display in listview header
+				deleteColumn++;//+1 because of the state display in listview header
 			}
-			return emailDeleteSignature;
+			return deleteColumn;
 		}
 
 		//uncheck any checkboxes
@@ -167,64 +167,64 @@ namespace MailRadar
 		{
 			// -1 means no Delete column is configured, and the mark and unmark methods then do
 			// nothing.
-			int emailDeleteSignature = indexDeleteColumn();
-			if (emailDeleteSignature > -1)//delete column exists
+			int deleteColumn = indexDeleteColumn();
+			if (deleteColumn > -1)//delete column exists
 			{
 				for (int i = 0; i < Items.Count; i++)
 				{
-					GetEmbeddedCheckBox(Items[i], emailDeleteSignature).Checked = false;
+					GetEmbeddedCheckBox(Items[i], deleteColumn).Checked = false;
 				}
 			}
 		}
 
 		public void MarkAllDeleteColumn ()
 		{
-			int emailDeleteSignature = indexDeleteColumn();
-			if (emailDeleteSignature > -1)
+			int deleteColumn = indexDeleteColumn();
+			if (deleteColumn > -1)
 			{
 				for (int i = 0; i < Items.Count; i++)
 				{
-					GetEmbeddedCheckBox(Items[i], emailDeleteSignature).Checked = true;
+					GetEmbeddedCheckBox(Items[i], deleteColumn).Checked = true;
 				}
 			}
 		}
 
 		public void MarkSelectedItemForDeletion ()
 		{
-			int emailDeleteSignature = indexDeleteColumn();
-			if (emailDeleteSignature > -1)
+			int deleteColumn = indexDeleteColumn();
+			if (deleteColumn > -1)
 			{
 				int idx = indexOfFirstSelected();
 				if (idx > -1)
 				{
-					GetEmbeddedCheckBox(Items[idx], emailDeleteSignature).Checked = true;
+					GetEmbeddedCheckBox(Items[idx], deleteColumn).Checked = true;
 				}
 			}
 		}
 
 		//if the email is blacklisted then mark it for deletion else unmark it
-		public void MarkItemIfBlacklisted (int s)
+		public void MarkItemIfBlacklisted (int index)
 		{
-			int emailDeleteSignature = indexDeleteColumn();
-			if (emailDeleteSignature > -1)
+			int deleteColumn = indexDeleteColumn();
+			if (deleteColumn > -1)
 			{
 				// Both branches set the box, so calling this again after a reclassification also
 				// clears an earlier mark.
-				if (this[s].Classification.status == (int)ListViewItemMail.ListViewItemMailStatus.BlackList)
+				if (this[index].Classification.status == (int)ListViewItemMail.ListViewItemMailStatus.BlackList)
 				{//blacklisted
-					GetEmbeddedCheckBox(Items[s], emailDeleteSignature).Checked = true;
+					GetEmbeddedCheckBox(Items[index], deleteColumn).Checked = true;
 					return;
 				}
 				//not blacklisted.
-				GetEmbeddedCheckBox(Items[s], emailDeleteSignature).Checked = false;
+				GetEmbeddedCheckBox(Items[index], deleteColumn).Checked = false;
 			}
 		}
 
 		//mark every blacklisted email for deletion
 		public void MarkAllBlacklistedItemsForDeletion()
 		{
-			int emailDeleteSignature = indexDeleteColumn();
-			if (emailDeleteSignature > -1)
+			int deleteColumn = indexDeleteColumn();
+			if (deleteColumn > -1)
 			{
 				for (int i = 0; i < Items.Count; i++)
 				{
@@ -232,7 +232,7 @@ namespace MailRadar
 					// they already have.
 					if (this[i].Classification.status == (int)ListViewItemMail.ListViewItemMailStatus.BlackList)
 					{//blacklisted
-						GetEmbeddedCheckBox(Items[i], emailDeleteSignature).Checked = true;
+						GetEmbeddedCheckBox(Items[i], deleteColumn).Checked = true;
 					}
 				}
 			}
@@ -244,12 +244,12 @@ namespace MailRadar
 			// This only sets Message.Delete. The rows stay in the list, and no server call is made
 			// here.
 			bool retval = false;
-			int emailDeleteSignature = indexDeleteColumn();
-			if (emailDeleteSignature > -1)
+			int deleteColumn = indexDeleteColumn();
+			if (deleteColumn > -1)
 			{
 				for (int i = 0; i < Items.Count; i++)
 				{
-					if (GetEmbeddedCheckBox(Items[i], emailDeleteSignature).Checked)
+					if (GetEmbeddedCheckBox(Items[i], deleteColumn).Checked)
 					{
 						this[i].Message.Delete = true;
 						retval = true;
@@ -261,38 +261,38 @@ namespace MailRadar
 
 		//-------------------------------------------------------------------------------------------------------
 
-		public void ColourItem(int s, Color c)
+		public void ColourItem(int index, Color c)
 		{
-			this[s].setBackColour(c);
+			this[index].setBackColour(c);
 		}
 
-		public void ColourItem(int s, Color neutral, Color black, Color friend)
+		public void ColourItem(int index, Color neutral, Color black, Color friend)
 		{
 			Color c = neutral;
 			// SpamCop and BlackList share the black colour. Unconfirmed and any other status fall
 			// back to neutral.
-			if (this[s].Classification.status == (int)ListViewItemMail.ListViewItemMailStatus.Friend)
+			if (this[index].Classification.status == (int)ListViewItemMail.ListViewItemMailStatus.Friend)
 			{
 				c = friend;
 			}
-			else if (this[s].Classification.status == (int)ListViewItemMail.ListViewItemMailStatus.SpamCop)
+			else if (this[index].Classification.status == (int)ListViewItemMail.ListViewItemMailStatus.SpamCop)
 			{
 				c = black;
 			}
-			else if (this[s].Classification.status == (int)ListViewItemMail.ListViewItemMailStatus.BlackList)
+			else if (this[index].Classification.status == (int)ListViewItemMail.ListViewItemMailStatus.BlackList)
 			{
 				c = black;
 			}
-			ColourItem(s, c);
+			ColourItem(index, c);
 		}
 
 		/// <summary>
 		/// Writes status_text into the ThirdPartyStatus column. UpdateSubItem does nothing when
 		/// that column is hidden or not configured.
 		/// </summary>
-		public void UpdateStatusColumn (int s)//Status = 7
+		public void UpdateStatusColumn (int index)//Status = 7
 		{
-			lvConfiguration.UpdateSubItem(this[s], (int)lvMailColumnSignature.ThirdPartyStatus, this[s].Classification.status_text);
+			lvConfiguration.UpdateSubItem(this[index], (int)lvMailColumnSignature.ThirdPartyStatus, this[index].Classification.status_text);
 		}
 
 		public ListViewMail()

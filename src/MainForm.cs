@@ -77,7 +77,7 @@ namespace MailRadar
 		private ColourStatusBarPanel statusBarPanelFriendlistColour;
 		private System.Windows.Forms.StatusBarPanel statusBarPanelSettingsInfo;
 		private System.Windows.Forms.StatusBarPanel statusBarPanelItemsInfo;
-		public StatusBarProgressPanel statusBarProgessPanel;
+		public StatusBarProgressPanel statusBarProgressPanel;
 		private System.Windows.Forms.StatusBarPanel statusBarPanelProcessingMailInfo;
 		private System.Windows.Forms.Timer timerReadMail;
 		private System.Windows.Forms.Label labelRetrievalSettings;
@@ -289,17 +289,17 @@ namespace MailRadar
 				statusBarPanelItemsInfo.BorderStyle=StatusBarPanelBorderStyle.Sunken;
 				statusBarPanelItemsInfo.Text="0 Items";
 
-				statusBarProgessPanel=new StatusBarProgressPanel();
-				statusBarProgessPanel.AnimationStyle = ProgressDisplayStyle.LeftToRight;
-				statusBarProgessPanel.AnimationTick = TimeSpan.Parse("00:00:00.5000000");
-				statusBarProgessPanel.EndPoint = 100;
-				statusBarProgessPanel.ProgressPosition = 0;
-				statusBarProgessPanel.ShowText = false;
-				statusBarProgessPanel.StartPoint = 0;
-				statusBarProgessPanel.StepSize = 1;
-				statusBarProgessPanel.TextFont = new System.Drawing.Font("Arial", 8F);
-				statusBarProgessPanel.AutoSize=StatusBarPanelAutoSize.Spring;
-				statusBarProgessPanel.BorderStyle=StatusBarPanelBorderStyle.None;
+				statusBarProgressPanel=new StatusBarProgressPanel();
+				statusBarProgressPanel.AnimationStyle = ProgressDisplayStyle.LeftToRight;
+				statusBarProgressPanel.AnimationTick = TimeSpan.Parse("00:00:00.5000000");
+				statusBarProgressPanel.EndPoint = 100;
+				statusBarProgressPanel.ProgressPosition = 0;
+				statusBarProgressPanel.ShowText = false;
+				statusBarProgressPanel.StartPoint = 0;
+				statusBarProgressPanel.StepSize = 1;
+				statusBarProgressPanel.TextFont = new System.Drawing.Font("Arial", 8F);
+				statusBarProgressPanel.AutoSize=StatusBarPanelAutoSize.Spring;
+				statusBarProgressPanel.BorderStyle=StatusBarPanelBorderStyle.None;
 
 				statusBarMain.Panels.Add(statusBarPanelItemsInfo);
 
@@ -314,7 +314,7 @@ namespace MailRadar
 				}
 				statusBarMain.Panels.Add(statusBarPanelSettingsInfo);
 				statusBarMain.Panels.Add(statusBarPanelProcessingMailInfo);
-				statusBarMain.Panels.Add(statusBarProgessPanel);
+				statusBarMain.Panels.Add(statusBarProgressPanel);
 
 				SetSettingsInfo();
 
@@ -360,7 +360,7 @@ namespace MailRadar
 				lwBrowserMail.StartWithEmptyDocument ();
 
 				lwBrowserMail.BeforeNavigate2 +=new AxSHDocVw.DWebBrowserEvents2_BeforeNavigate2EventHandler(this.LwBrowserMailBeforeNavigate2);
-				lwBrowserMail.DocumentComplete +=new AxSHDocVw.DWebBrowserEvents2_DocumentCompleteEventHandler(this.Preview_Click);
+				lwBrowserMail.DocumentComplete +=new AxSHDocVw.DWebBrowserEvents2_DocumentCompleteEventHandler(this.LwBrowserMailDocumentComplete);
 
 				applicationNotifyIcon = new ApplicationNotifyIcon (this, notifyIcon1, notifyIcon2, notifyIcon3, "Mail Radar");
 
@@ -1104,7 +1104,7 @@ namespace MailRadar
 			}
 			statusBarMain.Panels.Add(statusBarPanelSettingsInfo);
 			statusBarMain.Panels.Add(statusBarPanelProcessingMailInfo);
-			statusBarMain.Panels.Add(statusBarProgessPanel);
+			statusBarMain.Panels.Add(statusBarProgressPanel);
 
 			SetSettingsInfo();
 			ColourListViewMail();
@@ -1306,11 +1306,11 @@ namespace MailRadar
 			this.BeginInvoke(dInv,new object[] { args.current_count, args.total, args.email_message.MessageId } );
 		}
 
-		private delegate void DelegateHandleDeleteMessage_Event ( int i1, int i2, string s );
+		private delegate void DelegateHandleDeleteMessage_Event ( int current_count, int total, string message_id );
 		
 		private void Progress_Event (Object sender, MailRadar.EvdaNix.MailBox.MailBoxEventArgs args)
 		{
-			ProgressDelegate dInv = new ProgressDelegate ( statusBarProgessPanel.Step );
+			ProgressDelegate dInv = new ProgressDelegate ( statusBarProgressPanel.Step );
 			this.BeginInvoke(dInv,new object[] { args.current_count, args.total } );
 		}
 
@@ -1548,7 +1548,7 @@ namespace MailRadar
 					toolBarDelete.Enabled = false;
 					toolBarButtonReadMail.Enabled=false;
 					toolBarButtonCancel.Enabled=true;
-					ThreadPool.QueueUserWorkItem( new WaitCallback(ReadEmails), statusBarProgessPanel );
+					ThreadPool.QueueUserWorkItem( new WaitCallback(ReadEmails), statusBarProgressPanel );
 					SetSettingsInfo();
 				} break;
 				case "tagDelete" :
@@ -1575,7 +1575,7 @@ namespace MailRadar
 						toolBarDelete.Enabled = false;
 						toolBarButtonReadMail.Enabled=false;
 						toolBarButtonCancel.Enabled=true;
-						ThreadPool.QueueUserWorkItem( new WaitCallback(DeleteEmails), statusBarProgessPanel );
+						ThreadPool.QueueUserWorkItem( new WaitCallback(DeleteEmails), statusBarProgressPanel );
 					}
 				} break;
 
@@ -1827,7 +1827,7 @@ namespace MailRadar
 			Help.ShowHelp(this, "MailRadar.chm");
 		}
 
-		private void Preview_Click(object sender, AxSHDocVw.DWebBrowserEvents2_DocumentCompleteEvent e)
+		private void LwBrowserMailDocumentComplete(object sender, AxSHDocVw.DWebBrowserEvents2_DocumentCompleteEvent e)
 		{
 			this.ListViewMailSelectedIndexChanged ( this, new EventArgs() );
 		}

@@ -174,9 +174,8 @@ namespace MailRadar
 			// exception returns the current local time instead.
 			try
 			{
-				string seperatorChar = " ,.:";
-				char[] seperators = seperatorChar.ToCharArray ();
-				string[] arrayDate = date.Split (seperators);
+				char[] separators = " ,.:".ToCharArray ();
+				string[] arrayDate = date.Split (separators);
 				ArrayList arrayDate2 = new ArrayList (arrayDate);
 				Regex numberPattern = new Regex(@"^\d+$");
 				int cnt;

@@ -241,7 +241,7 @@ namespace MailRadar.EvdaNix
 			// rather than keeping track of indexes.  I hope this does not use too much memory.
 			MessageId = parseMessageID();
 
-			NewParsing();
+			ParseSpamHeaders();
 			
 		}
 
@@ -268,7 +268,7 @@ namespace MailRadar.EvdaNix
 			return "NOT FOUND";
 		}
 
-		private void NewParsing()
+		private void ParseSpamHeaders()
 		{
 			string[] whole_message = RawMessage.Split(new char[]{'\r', '\n'});
 

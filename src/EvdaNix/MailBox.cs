@@ -414,7 +414,7 @@ namespace MailRadar.EvdaNix
 		}
 		
 		// Reads the rest of the reply up to its terminator, which may not have arrived yet
-		private void Flush2()
+		private void FlushReply()
 		{
 			try
 			{
@@ -558,7 +558,7 @@ namespace MailRadar.EvdaNix
 						{
 							if(done && lines_2.GetUpperBound(0) >= FirstLines + first_lines)
 							{
-								Flush2();
+								FlushReply();
 								break;
 							}
 						}
@@ -566,7 +566,7 @@ namespace MailRadar.EvdaNix
 						{
 							if(done)
 							{
-								Flush2();
+								FlushReply();
 								break;
 							}
 						}

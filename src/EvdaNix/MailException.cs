@@ -13,16 +13,16 @@ namespace MailRadar.EvdaNix
 			set { customMessage = value; }
 		}
 
-		public MailException(Exception exception, string customMessag) 
+		public MailException(Exception exception, string customMessage) 
 		{
 			this.containedException = exception;
-			this.customMessage      = customMessag;
+			this.customMessage      = customMessage;
 		}
 
-		public MailException(string customMessag) 
+		public MailException(string customMessage) 
 		{
 			this.containedException = null;
-			this.customMessage      = customMessag;
+			this.customMessage      = customMessage;
 		}
 	}
 }

@@ -48,7 +48,7 @@ namespace ListViewEx
 		WM_ERASEBKGND                   = 0x0014,
 	    }
 
-	    #region Contants
+	    #region Constants
 	    /// <summary>
 	    /// 0x1000 + 59 = 0x103B; it fills an int array with the column display order.
 	    /// </summary>

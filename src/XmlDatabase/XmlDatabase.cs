@@ -70,17 +70,17 @@ namespace MailRadar.XmlDatabase
 			}
 		}
 
-		public void DeleteEALV(string eavlName){
-			EALVsTable.DeleteEALV(eavlName) ;
-			EALVRulesTable.DeleteEALVRules(eavlName) ;
+		public void DeleteEALV(string ealvName){
+			EALVsTable.DeleteEALV(ealvName) ;
+			EALVRulesTable.DeleteEALVRules(ealvName) ;
 		}
 
 		public ArrayList EALVs(){
 			return EALVsTable.AllEALVs() ;
 		}
 
-		public bool EALVExists(string eavlName){
-			return EALVsTable.EALVExists(eavlName) ;
+		public bool EALVExists(string ealvName){
+			return EALVsTable.EALVExists(ealvName) ;
 		}
 
 		public bool EALVRuleExists(string ealvName, string ealvRuleName){

@@ -42,20 +42,20 @@ namespace MailRadar.XmlDatabase
 		}
 
 		public ArrayList AllEALVs(){
-			ArrayList eavls = new ArrayList() ;
+			ArrayList ealvs = new ArrayList() ;
 			DataRow[] rows = this.readAllRows() ;
 			for(int i = 0; i < rows.Length;i++){
-				eavls.Add(new EALV( rows[i]["Name"].ToString(), 
+				ealvs.Add(new EALV( rows[i]["Name"].ToString(), 
 									Convert.ToInt32(rows[i]["StatusColour"]),
 									Convert.ToInt32(rows[i]["DisplayOrder"]))) ;
 			}
-			return eavls ;
+			return ealvs ;
 		}
 
 		public bool EALVExists(string Name){
-			ArrayList eavls = this.AllEALVs() ;
-			for(int i = 0; i < eavls.Count;i++){
-				if(((EALV)eavls[i]).Name == Name){
+			ArrayList ealvs = this.AllEALVs() ;
+			for(int i = 0; i < ealvs.Count;i++){
+				if(((EALV)ealvs[i]).Name == Name){
 					return true ;
 				}
 			}
