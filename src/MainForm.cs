@@ -149,8 +149,7 @@ namespace MailRadar
 
 			for ( int i=0;i<DB.Accounts.Count;i++ )
 			{
-				if ( DB.Accounts[i].mailBox.EmailMessages != null )
-					iItems += DB.Accounts[i].mailBox.EmailMessages.Count;
+				iItems += DB.Accounts[i].mailBox.EmailMessages.Count;
 			}
 
 			statusBarPanelItemsInfo.Text=iItems.ToString()+" Items";
@@ -1742,7 +1741,6 @@ namespace MailRadar
 						sData = sData.Replace("=A9","");
 						sData = sData.Replace("=09","");
 						sData = sData.Replace("=3D","=");
-						sData = sData.Replace("=3D","");
 						sData = sData.Replace("=.","");
 						sData = sData.Replace("..",".");
 						sData = sData.Replace("=A3","");

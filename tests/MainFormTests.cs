@@ -142,7 +142,7 @@ public class MainFormTests
 		}
 	}
 
-	// An account that cannot be read has no message list for the mail limit
+	// An account that cannot be read, under a mail limit: its message list stays empty
 	[Fact]
 	public void UnreachableAccountWithAMailLimitEndsTheRetrieveWithAMessage()
 	{

@@ -195,12 +195,9 @@ namespace MailRadar.EvdaNix
 		{
 			int count = 0;
 
-			if(m_EmailMessages != null)
-			{
-				for(int i = 0; i < m_EmailMessages.Count; i++)
-					if(m_EmailMessages[i].Delete)
-						count++;
-			}
+			for(int i = 0; i < m_EmailMessages.Count; i++)
+				if(m_EmailMessages[i].Delete)
+					count++;
 
 			return count;
 		}
@@ -332,12 +329,6 @@ namespace MailRadar.EvdaNix
 				
 				EmailMessageList maillist = List();
 
-
-				if(m_EmailMessages == null)
-				{
-					m_EmailMessages = new EmailMessageList();
-				}
-			
 				for(int i = 0; i < m_EmailMessages.Count; i++)
 				{
 					m_EmailMessages[i].Found = false;
@@ -413,63 +404,12 @@ namespace MailRadar.EvdaNix
 			}		
 		}
 		
-		// Reads the rest of the reply up to its terminator, which may not have arrived yet
+		// Reads the rest of the reply up to its terminator, which may not have arrived yet; a
+		// closed connection is an error, as for any line read
 		private void FlushReply()
 		{
-			try
+			while(ReadLineFromStream() != ".\r\n")
 			{
-				ASCIIEncoding asciiEncoding = new ASCIIEncoding();
-				
-				NetworkStream nstream = tcpClient.GetStream();
-        
-				string strTemp;
-
-				do
-				{
-					ArrayList list = new ArrayList();
-
-					byte[] tempBuffer = new byte[2];
-
-					// The server closing the connection before the terminator is an error
-					do
-					{
-						int count = nstream.Read(tempBuffer, 0, 1);
-						if(count != 1)
-						{
-							throw new MailException("Error retrieving an email: the server closed the connection");
-						}
-						
-						list.Add(new MyByte(tempBuffer[0]));
-					}
-					while(tempBuffer[0] != 10);
-
-					byte[] buffer = new byte[list.Count];
-					for(int i = 0 ; i < list.Count ; i++)
-					{
-						buffer[i] = ((MyByte) list[i]).b;
-					}
-
-					strTemp = asciiEncoding.GetString(buffer, 0, list.Count);
-					
-				}
-				while( strTemp != ".\r\n" );
-			}
-			catch(Exception ex)
-			{
-				if(ex is MailException)
-					throw ex;
-				else
-					throw new MailException(ex, "Error retrieving an email: " + ex.Message);
-			}
-		}
-
-		private sealed class MyByte
-		{
-			public byte b;
-
-			public MyByte(byte bite)
-			{
-				b = bite;
 			}
 		}
 
