@@ -681,6 +681,8 @@ namespace MailRadar
 			if ( c != null )
 			{
 				checkBoxColumnVisible.Checked = c.Visible;
+				// Delete stays shown, as it stays first: every row's check box sits in list column 1
+				checkBoxColumnVisible.Enabled = c.Signature != (int)ListViewMail.lvMailColumnSignature.Delete;
 			}
 		}
 

@@ -106,10 +106,12 @@ public class FormOptionsTests
 		using (FormOptions form = new FormOptions(OpenXml(), db))
 		{
 			form.listBoxColumns.SelectedItem = "Delete";
+			Assert.False(form.checkBoxColumnVisible.Enabled);
 			Click(form, "buttonMoveDown");
 			form.listBoxColumns.SelectedItem = "From";
 			Click(form, "buttonMoveUp");
 			form.listBoxColumns.SelectedItem = "Size";
+			Assert.True(form.checkBoxColumnVisible.Enabled);
 			form.checkBoxColumnVisible.Checked = false;
 			Click(form, "buttonOK");
 
